@@ -1,0 +1,97 @@
+using Rg.Plugins.Popup.Pages;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace DemoProject.Pages.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class VideosPage : ContentView
+    {
+		private bool mRefreshing = false;
+		private string mNummer = null;
+
+		public VideosPage( string sNummer = null )
+        {
+			InitializeComponent();               
+
+			ThisApp.CurrentApp.Navigation.SetTitle("Videos");
+
+            // When CheckLimitVideos returns true, the members' footer is replaced by a 20-unit
+            // spacer.
+            if (ThisApp.CurrentApp.Profil.CheckLimitVideos())
+				xListView.Footer = new BoxView() { HeightRequest = 20 };
+
+			mNummer = sNummer;
+
+			// With no stored video the list loads from the server without resetting stored
+			// entries.
+			if( MyExtensions.IsEmpty( ThisApp.CurrentApp.Profil.Video))
+				GetData(false);
+			else
+				DrawData();
+		}
+
+		private void OnRefreshing(object sender, EventArgs args)
+		{
+			GetData( true );
+		}
+
+		private async Task GetData( bool bClear = true)
+		{
+			if (!mRefreshing)
+			{
+				// mRefreshing is cleared only in DrawData, so further refreshes are ignored until
+				// DrawData runs after this load.
+				mRefreshing = true;
+
+				xListView.ItemsSource = null;
+
+                if( bClear )
+                    foreach (VideoClass vClient in ThisApp.CurrentApp.Database.Videos("") )
+                    {
+                        vClient.Aktualisierung = DateTime.MinValue;
+                        ThisApp.CurrentApp.Database.Update(vClient);
+
+                        await vClient.Bild.InvalidateCache();
+                    }               
+
+                await ThisApp.CurrentApp.GetData<VideoClass>(this, ThisApp.CurrentApp.VideosURL, "Video");
+			}
+		}
+
+		public void DrawData()
+		{
+			mRefreshing = false;
+
+			xListView.ItemsSource = ThisApp.CurrentApp.Database.Videos("");
+			xListView.IsRefreshing = false;
+
+			// mNummer is never cleared, so every DrawData call, including after a refresh, repeats
+			// this lookup.
+			if( mNummer != null )
+			{
+				VideoClass vVideo = ThisApp.CurrentApp.Database.Videos("").FirstOrDefault(o => o.Nummer == mNummer);
+
+				if (vVideo != null)
+				{
+					VideosDetailPage sPage1 = new VideosDetailPage(vVideo);
+
+					ThisApp.CurrentApp.Navigation.Push(sPage1, false);
+				}
+				else
+				{
+					ThisApp.DisplayAlert("Video nicht gefunden", "Aktion abgebrochen", "OK");
+				}
+			}
+		}
+
+		private void OnProfilClicked(object sender, EventArgs args)
+		{
+			ProfilPage sProfil = (ProfilPage)ThisApp.CurrentApp.Navigation.Push(new ProfilPage(), false);
+			sProfil.GetTabsBar().ActivateTab2(true);		
+		}		
+    }
+}
