@@ -233,7 +233,7 @@ namespace DemoProject {
 
         private string RootURL {
             get {
-                string sTest = "https://api.example/";
+                string sTest = Environment.GetEnvironmentVariable("ROOT_URL") ?? "https://api.example/";
                 string sAndroidLocal = "http://devhost.example/easypass/";
                 string sAppleLocal = "http://devhost.example/easypass/";
                 if (mDebugRoot) {
@@ -414,6 +414,21 @@ namespace DemoProject {
         GetData<T>(ContentView oPage, string sURL, string sAttribute,
                    Func<string, Task<bool>> oBuild = null, Func<Task> oOptimize = null,
                    Command oDraw = null) where T : class, ICacheClass, new() {
+            bool bResult = await LoadData<T>(oPage, sURL, sAttribute, oBuild, oOptimize, oDraw);
+            if (oDraw == null) {
+                // Tabellendarstellung aktualisieren, wie UpdateData
+                Device.BeginInvokeOnMainThread(() => {
+                    Navigation.UpdateBadges();
+                    Utils.InvokeMethod(oPage, "DrawData");
+                });
+            }
+            return bResult;
+        }
+
+        private async Task<bool>
+        LoadData<T>(ContentView oPage, string sURL, string sAttribute,
+                   Func<string, Task<bool>> oBuild = null, Func<Task> oOptimize = null,
+                   Command oDraw = null) where T : class, ICacheClass, new() {
 
             ApiCacheClass oApiCache = Database.SelectRow<ApiCacheClass>(sURL);
             if (oApiCache != null) {
@@ -432,7 +447,7 @@ namespace DemoProject {
 
             bool bOptimized = false;
             if (oOptimize != null) {
-                string sOptimize = await CurrentApp.GetURLResponse(sURL + "&optimize=1", oPage, CurrentApp.BuildPost("email"));
+                string sOptimize = await CurrentApp.GetURLResponse(sURL + "&optimize=1", oPage, CurrentApp.BuildPost());
                 JArray oOptimizeJson;
                 try {
                     oOptimizeJson = JsonConvert.DeserializeObject<JArray>(sOptimize);
@@ -453,7 +468,7 @@ namespace DemoProject {
             }
 
             if (bOptimized || oApiCache == null || oApiCache.Refresh < DateTime.Now) {
-                string sJson = await CurrentApp.GetURLResponse(sURL, oPage, CurrentApp.BuildPost("email"));
+                string sJson = await CurrentApp.GetURLResponse(sURL, oPage, CurrentApp.BuildPost());
                 JArray oJson;
                 try {
                     oJson = JsonConvert.DeserializeObject<JArray>(sJson);
@@ -528,6 +543,11 @@ namespace DemoProject {
                                     };
                                     Database.InsertOrReplace(oApiCache2);
                                     oBuild?.Invoke("");
+                                }
+                                // Datum der letzten Datenaktualisierung speichern
+                                if (typeof(ProfilClass).GetProperty(sAttribute)?.PropertyType == typeof(DateTime)) {
+                                    Utils.SetAttributeValue(mProfil, sAttribute, DateTime.Now);
+                                    Database.Update(mProfil);
                                 }
                                 return true;
                             } else {
@@ -646,7 +666,7 @@ namespace DemoProject {
         }
 
         public async Task<string> GetURLResponse(
-            string sURL, Element oElement,
+            string sURL, Element oElement = null,
             string[] aPost = null, byte[] aFile = null, string sFile = null,
             bool bTimeout = false) {
             byte[] aContent = await GetURLResponseRaw(sURL, oElement, aPost, aFile, sFile, bTimeout);
