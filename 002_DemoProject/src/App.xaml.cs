@@ -1,5 +1,3 @@
-using DemoProject.Tools;
-
 using System;
 using System.Linq;
 

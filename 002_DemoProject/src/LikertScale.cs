@@ -1,7 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using Xamarin.CommunityToolkit.Core;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 
@@ -28,6 +26,13 @@ namespace DemoProject
         bool Favorit { get; set; }
 
         ICacheClass ClearCache();
+
+        /// <summary>
+        /// GetData hands Json to its build function for the item whose ID equals its attribute.
+        /// </summary>
+        string ID { get; }
+
+        string Json { get; }
     }
 
     /// <summary>
@@ -180,7 +185,7 @@ namespace DemoProject
         /// </summary>
         Task<bool> DownloadFile(object oClass, string sSource = "Bild", string sTarget = "Datei", string sExtenstion = "png", EventHandler oCallback = null);
 
-        Task<bool> Share(string sTitle, string sSubject, string sMessage, string sFile);
+        Task<bool> Share(string sTitle, string sSubject = null, string sMessage = null, string sFile = null);
 
         void DeleteFile(string sFile);
 
@@ -191,7 +196,7 @@ namespace DemoProject
 
         object GetAttributeValue(object oObject, string sAttribute);
 
-        object InvokeMethod(object oObject, string sMethod, object[] parameters);
+        object InvokeMethod(object oObject, string sMethod, object[] parameters = null);
 
         void InitPlatform();
 

@@ -20,12 +20,10 @@ using AndroidX.Core.App;
 using AndroidX.Core.Content;
 using Xamarin.Forms.GoogleMaps.Android;
 using Android.Widget;
-using EasyPass.Xamarin;
 using System.IO;
 using Android.Gms.Maps;
 using Android.Gms.Maps.Model;
 using Android.Graphics;
-using Android.Locations;
 using Xamarin.Essentials;
 
 namespace DemoProject.Droid

@@ -25,24 +25,19 @@ using System.Runtime.CompilerServices;
 using Android.Content.PM;
 using Android.OS;
 using Android.Net;
-using Android.Provider;
 using Android.Graphics.Drawables;
 using Android.Util;
-using Android.Hardware;
 using Android.Widget;
-
-using Java.Util;
-using Java.Nio.Channels;
 
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Core;
 using Plugin.Toasts;
 using Microsoft.AppCenter.Analytics;
-using Android.Locations;
 using Android.Gms.Common;
 using Debug = Android.OS.Debug;
 using Path = System.IO.Path;
 
+[assembly: Xamarin.Forms.Dependency(typeof(DemoProject.Droid.PlatformUtilsClass))]
 namespace DemoProject.Droid
 {
 	// ===========================================================================================================================
@@ -89,6 +84,17 @@ namespace DemoProject.Droid
 		{
 			// This is a strict subclass test: two objects of the same type return false.
 			return oObject.GetType().IsSubclassOf(oBase.GetType());
+		}
+
+		public int GetFFImageLoadingWidth(EventArgs args)
+		{
+			// Only a successful load carries the picture's size; other events give 0.
+			return (args as FFImageLoading.Args.SuccessEventArgs)?.ImageInformation?.OriginalWidth ?? 0;
+		}
+
+		public int GetFFImageLoadingHeight(EventArgs args)
+		{
+			return (args as FFImageLoading.Args.SuccessEventArgs)?.ImageInformation?.OriginalHeight ?? 0;
 		}
 
 		public int GetRessourceImageWidth(string sName)

@@ -6,6 +6,7 @@ namespace DemoProject.Controls
         /// Light is 0, so an unset CardShadow value means Light.
         /// </summary>
         Light,
-        Dark
+        Dark,
+        Normal
     }
 }

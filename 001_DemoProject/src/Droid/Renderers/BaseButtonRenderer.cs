@@ -1,13 +1,11 @@
 using System;
 using Android.Content;
-using Android.Text;
 using Android.Views;
 using Android.Widget;
 using Xamarin.Forms;
 using DemoProject.Droid.Renderers;
 using Xamarin.Forms.Platform.Android;
 using Android.OS;
-using Android.Text.Method;
 using DemoProject.Controls;
 
 [assembly: ExportRenderer(typeof(DemoProject.Controls.ButtonBase), typeof(BaseButtonRenderer))]

@@ -1,4 +1,3 @@
-using DemoProject.Pages.RestClasses;
 using System;
 using System.Linq;
 

@@ -1,5 +1,4 @@
 using DemoProject.Controls;
-using DemoProject.Models.Database;
  using System;
  using System.Collections.Generic;
  using System.Threading.Tasks;

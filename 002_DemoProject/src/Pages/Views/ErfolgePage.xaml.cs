@@ -29,10 +29,11 @@ namespace DemoProject.Pages.Views
                 Task.Run(async () =>
                 {
                     // This correction runs only while the key is absent. Any stored value marks it
-                    // as done on this device.
+                    // as done on this device. CheckEntries draws and may push popups, so it runs on
+                    // the main thread.
                     if (await SecureStorage.GetAsync("KorrekturErfolge") == null)
                     {
-                        CheckEntries(new DateTime(2020, 12, 1));
+                        Device.BeginInvokeOnMainThread(() => CheckEntries(new DateTime(2020, 12, 1)));
                         await SecureStorage.SetAsync("KorrekturErfolge", DateTime.Today.ToString());
                     }
                 });

@@ -63,7 +63,7 @@ namespace DemoProject.Pages.Views {
                 // never matches takes no space.
                 var label = new Label {
                     Margin = new Thickness(0.0, 0.0, 0.0, 3.0),
-                    FontFamily = (string)FindResource("FontAwesomeSolid"),
+                    FontFamily = (string)(OnPlatform<string>)FindResource("FontAwesomeSolid"),
                     FontSize = 12.0,
                     HorizontalOptions = LayoutOptions.EndAndExpand,
                     IsVisible = false,

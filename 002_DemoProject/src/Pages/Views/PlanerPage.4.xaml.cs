@@ -53,7 +53,7 @@ namespace DemoProject.Pages.Views
                 var iconLabel = new Label
                 {
                     Margin = new Thickness(0.0, 0.0, 0.0, 3.0),
-                    FontFamily = (string)GetResource("FontAwesomeSolid"),
+                    FontFamily = (string)(OnPlatform<string>)GetResource("FontAwesomeSolid"),
                     FontSize = 12.0,
                     HorizontalOptions = LayoutOptions.EndAndExpand,
                     IsVisible = false,

@@ -15,6 +15,12 @@ namespace DemoProject.Pages.Views
         {
         });
 
+        public PlanerClass Planer
+        {
+            get { return (PlanerClass)GetValue(PlanerProperty); }
+            set { SetValue(PlanerProperty, value); }
+        }
+
 
 
         #endregion
@@ -25,6 +31,12 @@ namespace DemoProject.Pages.Views
         {
         });
 
+        public WocheClass Woche
+        {
+            get { return (WocheClass)GetValue(WocheProperty); }
+            set { SetValue(WocheProperty, value); }
+        }
+
        
         #endregion
 
@@ -34,8 +46,93 @@ namespace DemoProject.Pages.Views
         {
         });
 
+        /// <summary>
+        /// The member's programme, "G", "B" or "L"; the food rows show the points of that one.
+        /// </summary>
+        public string Farbe
+        {
+            get { return (string)GetValue(FarbeProperty); }
+            set { SetValue(FarbeProperty, value); }
+        }
+
 
         #endregion
+
+        private List<LebensmittelClass> mLebensmittelliste = new List<LebensmittelClass>();
+
+        public PlanerPage()
+        {
+            InitializeComponent();
+            ThisApp.CurrentApp.Navigation.SetTitle("Planer");
+
+            Farbe = ThisApp.CurrentApp.Profil.Farbe;
+
+            // The row templates are built in code; fs finds this page by its name xThis.
+            xEssenLebensmittelliste.ItemTemplate = new DataTemplate(new fs { root = this, parentValues = new object[] { this } }.LoadDataTemplate);
+            xEssenListe.ItemTemplate = new DataTemplate(new fr { parentValues = new object[] { this } }.LoadDataTemplate);
+            xBewegungListe.ItemTemplate = CreateKategorieTemplate();
+            xCarousel.ItemTemplate = ErzeugeInhaltTemplate();
+
+            xTabsBar.Init2Ex(xCarousel, xEssen, xBewegung, "Essen", "Bewegung", xStackLayout);
+
+            ZeigeTag();
+            _ = GetData();
+        }
+
+        private async Task GetData()
+        {
+            await ThisApp.CurrentApp.GetData<LebensmittelClass>(this, ThisApp.CurrentApp.LebensmittelURL, "Lebensmittel");
+            DrawData();
+        }
+
+        /// <summary>
+        /// Takes the food list for the search from the database.
+        /// </summary>
+        public void DrawData()
+        {
+            mLebensmittelliste = ThisApp.CurrentApp.Database.SelectRows<LebensmittelClass>();
+        }
+
+        /// <summary>
+        /// Today's food and exercise entries.
+        /// </summary>
+        private void ZeigeTag()
+        {
+            xEssenListe.ItemsSource = ThisApp.CurrentApp.Database.SelectRows<EssenClass>("Datum >= ? AND Datum < ?", DateTime.Today, DateTime.Today.AddDays(1));
+            xBewegungListe.ItemsSource = ThisApp.CurrentApp.Database.SelectRows<BewegungClass>("Datum >= ? AND Datum < ?", DateTime.Today, DateTime.Today.AddDays(1));
+        }
+
+        private void OnEssenNameChanged(object sender, TextChangedEventArgs args)
+        {
+            // An empty text hides the drop-down instead of listing every food.
+            if (string.IsNullOrEmpty(args.NewTextValue))
+                ((Frame)xEssenLebensmittelliste.Parent).IsVisible = false;
+            else
+                _ = SucheLebensmittelAsync(args.NewTextValue);
+        }
+
+        /// <summary>
+        /// The tapped row is a copy whose name starts with "+ "; today's entry takes the plain name
+        /// and the points of the member's programme.
+        /// </summary>
+        private void OnLebensmittelClicked(object sender, EventArgs args)
+        {
+            var oLebensmittel = (LebensmittelClass)((View)sender).BindingContext;
+
+            ThisApp.CurrentApp.Database.Insert(new EssenClass
+            {
+                Datum = DateTime.Today,
+                Name = oLebensmittel.Name.Substring(2),
+                Punkte = Farbe == "G" ? oLebensmittel.PunkteG : Farbe == "L" ? oLebensmittel.PunkteL : oLebensmittel.PunkteB,
+                Backend = oLebensmittel.Backend,
+                Nuller = oLebensmittel.Nuller,
+                SmartPoints = oLebensmittel.SmartPoints
+            });
+
+            xEssenName.Text = "";
+            ((Frame)xEssenLebensmittelliste.Parent).IsVisible = false;
+            ZeigeTag();
+        }
 
         /// <summary>
         /// Debounced food search: runs for each typed text, but only the call whose text still

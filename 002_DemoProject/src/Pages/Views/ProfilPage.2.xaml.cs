@@ -1,22 +1,36 @@
 using System;
 
-using DemoProject.Classes.Constants;
 using DemoProject.Controls;
-using DemoProject.Controls.Effects;
-using DemoProject.Database.SQlite;
-using DemoProject.Database.Tables;
-using DemoProject.Informations;
-using DemoProject.Linq;
-using DemoProject.Network;
-using DemoProject.Pages.Base;
 
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 
 namespace DemoProject.Pages.Views
 {
     public partial class ProfilPage : ContentView
 	{
+        private ProfilPage xThis;
+        private TabsBar xTabsBar;
+        private Carousel xCarousel;
+        private StackLayout xStackLayout;
+        private NumericEntry xStartgewicht;
+        private NumericEntry xWunschgewicht;
+        private Label xWochenstart;
+        private NumericEntry xTagespunkte;
+        private NumericEntry xWochenpunkte;
+        private Label xEmailProfil;
+        private ContentView xEinstellungen;
+        private StackLayout xAnmelden;
+        private EntryEx xEmail;
+        private EntryEx xPassword;
+        private StackLayout xAbmelden;
+        private Label xTimestamp;
+        private Image xBild;
+        private Label xName;
+        private Label xGeburt;
+        private Label xAktualisierung;
+        private Label xSicherung;
+        private ContentView xStatus;
+
         #region Initialisierungen
         /// <summary>
         /// Builds the view tree in code; the farbe frame and icon share grid cell 0,1 and both taps
@@ -74,7 +88,12 @@ namespace DemoProject.Pages.Views
 
             xCarousel = new Carousel
             {
-                ItemTemplate = new DataTemplate()
+                ItemTemplate = new DataTemplate(() =>
+                {
+                    var item = new ContentView();
+                    item.SetBinding(ContentView.ContentProperty, ".");
+                    return item;
+                })
             };
 
             xStackLayout = new StackLayout
@@ -119,7 +138,7 @@ namespace DemoProject.Pages.Views
 
             var farbeIcon = new Label
             {
-                FontFamily = (string)Application.Current.Resources["FontAwesomeSolid"],
+                FontFamily = (OnPlatform<string>)Application.Current.Resources["FontAwesomeSolid"],
                 FontSize = 18,
                 HorizontalOptions = LayoutOptions.Center,
                 Text = "\uF129",
@@ -289,17 +308,6 @@ namespace DemoProject.Pages.Views
             rootLayout.Children.Add(xStatus);
 
             Content = rootLayout;
-        }
-        #endregion
-
-        #region Konstruktoren
-        /// <summary>
-        /// Konstruktor
-        /// </summary>
-        public ProfilPage()
-		{
-			// Must run first; it assigns every x field the handlers use.
-			InitializeComponent();
         }
         #endregion
     }

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
+using Newtonsoft.Json;
 using Xamarin.Forms;
 using DemoProject.Controls;
 using Rg.Plugins.Popup.Extensions;
@@ -14,6 +15,8 @@ namespace DemoProject.Pages.Views
 		private StackLayout mAnmelden;
 		private StackLayout mAbmelden;
 		private String mEmail;
+
+		public static readonly BindableProperty FarbeExProperty = BindableProperty.Create(nameof(FarbeEx), typeof(Color), typeof(ProfilPage), Color.Default);
 
 		public Color FarbeEx
 		{
@@ -219,6 +222,83 @@ namespace DemoProject.Pages.Views
 				else
 				{
 					await ThisApp.DisplayAlert("Aktion fehlgeschlagen", "Unbekannter Fehler", "OK");
+				}
+			}
+		}
+
+		async void OnAnmeldenClicked(Object sender, EventArgs args)
+		{
+			if (xEmail.IsEmpty())
+			{
+				await ThisApp.DisplayAlert("Email ist leer", "Bitte Feld ausfüllen", "OK");
+				xEmail.Focus();
+			}
+			else if (xPassword.IsEmpty())
+			{
+				await ThisApp.DisplayAlert("Passwort ist leer", "Bitte Feld ausfüllen", "OK");
+				xPassword.Focus();
+			}
+			else
+			{
+				String sResult = await ThisApp.CurrentApp.GetURLResponse(
+					ThisApp.CurrentApp.AnmeldenURL,
+					this,
+					ThisApp.CurrentApp.BuildPost(
+						"email", xEmail.Text,
+						"passwort", xPassword.Text
+					)
+				);
+				// Same probe as in the password reset, to pick between the internet and server
+				// messages.
+				if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
+				{
+					sResult = await ThisApp.CurrentApp.GetURLResponse("http://www.orf.at");
+					if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
+					{
+						await ThisApp.DisplayAlert("Anmeldung fehlgeschlagen", "Verbindung zum Internet kann nicht hergestellt werden. Bitte überprüfe die Einstellungen.", "OK");
+					}
+					else
+					{
+						await ThisApp.DisplayAlert("Anmeldung fehlgeschlagen", "Verbindung zum Server kann nicht hergestellt werden", "OK");
+					}
+					xPassword.Focus();
+				}
+				else if (ThisApp.CurrentApp.IsResult(sResult, "LOGIN_SUCCESS"))
+				{
+					// The answer is ["LOGIN_SUCCESS", nummer, geheimnis, retro, {profil}]. The profile
+					// fields are copied as the status check copies them: a list whose stand on the
+					// server is newer than the stored one gets an empty stand, so it is loaded again.
+					// LogIn then stores the profile with the credentials.
+					ProfilClass oProfil = ThisApp.CurrentApp.Profil;
+					DateTime[] aStand = { oProfil.Aktuell, oProfil.Rezept, oProfil.Video, oProfil.Kurs };
+					JsonConvert.PopulateObject(ThisApp.CurrentApp.GetResult(sResult, 4), oProfil);
+					oProfil.Aktuell = oProfil.Aktuell > aStand[0] ? DateTime.MinValue : aStand[0];
+					oProfil.Rezept = oProfil.Rezept > aStand[1] ? DateTime.MinValue : aStand[1];
+					oProfil.Video = oProfil.Video > aStand[2] ? DateTime.MinValue : aStand[2];
+					oProfil.Kurs = oProfil.Kurs > aStand[3] ? DateTime.MinValue : aStand[3];
+					ThisApp.CurrentApp.LogIn(xEmail.Text, ThisApp.CurrentApp.GetResult(sResult, 1), ThisApp.CurrentApp.GetResult(sResult, 2), ThisApp.CurrentApp.GetResult(sResult, 3) == "1");
+					xName.Text = oProfil.Name;
+					xGeburt.Text = oProfil.Geburt;
+					xEmailProfil.Text = oProfil.Email;
+					mEmail = oProfil.Email;
+					mAnmelden.GetSwapped(mAbmelden);
+					UpdateImage();
+					FarbeEx = oProfil.FarbeEx;
+					TabsBar.NoCarousel = oProfil.Retro;
+					ThisApp.CurrentApp.Utils.TrackEvent("PROFIL_ANMELDEN_OK");
+					if (ThisApp.CurrentApp.IsFragebogenMissing())
+					{
+						ThisApp.CurrentApp.Navigation.Push(new FragebogenPage(), false, "", false);
+					}
+				}
+				else if (ThisApp.CurrentApp.IsResult(sResult, "LOGIN_CREDENTIALS"))
+				{
+					await ThisApp.DisplayAlert("Anmeldung fehlgeschlagen", "Email oder Passwort falsch", "OK");
+					xPassword.Focus();
+				}
+				else
+				{
+					await ThisApp.DisplayAlert("Anmeldung fehlgeschlagen", "Unbekannter Fehler", "OK");
 				}
 			}
 		}

@@ -1,7 +1,5 @@
-using DemoProject.Pages.Pages;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using DemoProject.Bausteine;
 
 namespace DemoProject.Pages.Views
 {

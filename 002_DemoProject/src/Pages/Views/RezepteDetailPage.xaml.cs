@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using DemoProject.Controls;
-using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using RenroLix.Pages.Popups;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
@@ -54,24 +53,34 @@ namespace DemoProject.Pages.Views
 
                 if (xAktuell.IsVisible)
                     ThisApp.CurrentApp.Utils.ShowToast("Es gibt eine neue Aktion");
+
+                // Shows the programme frame, whose tap opens the questionnaire.
+                Farbe = ThisApp.CurrentApp.Profil.Farbe;
             }
+
+            CheckInfo();
         }
 
         private async void CheckInfo()
         {
             ThisApp.CurrentApp.Database.DeleteAll<InfoClass>();
 
-            // Stored InfoClass rows are deleted before the fetch, so the popup is shown only after
-            // the download has run.
-            await ThisApp.CurrentApp.GetData<InfoClass>(this, ThisApp.CurrentApp.InfosURL, "Info", null, null, new Command(async () =>
+            bool bShown = false;
+            Command oDraw = new Command(async () =>
             {
+                bShown = true;
                 await Task.Delay(500); // wichtig wegen multithreading
 
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     await ThisApp.CurrentApp.Navigation.PushPopup(new InfoPopup());
                 });
-            }));
+            });
+            // Stored InfoClass rows are deleted before the fetch, so the popup is shown only after
+            // the download has run. GetData draws only from a cached answer, so after a first load
+            // the infos are shown here.
+            if (await ThisApp.CurrentApp.GetData<InfoClass>(this, ThisApp.CurrentApp.InfosURL, "Info", null, null, oDraw) && !bShown)
+                oDraw.Execute(null);
         }
 
         void OnProfilClicked(object sender, EventArgs args)

@@ -44,7 +44,6 @@ namespace DemoProject.Pages.Views
 			if (oVideo != null)
 			{
 				mVideo = oVideo;
-				mVideo.Video = "http://www.media.example/1mb.mp4";
 				// Parent must be the Controls.Carousel, and its Position must index the database's
 				// video list; the video in view is matched by Nummer.
 				if (ThisApp.CurrentApp.Database.Videos()[((Controls.Carousel)(this.Parent)).Position].Nummer == mVideo.Nummer) // Current

@@ -1,6 +1,4 @@
 using DemoProject.Controls;
-using DemoProject.Data;
-using DemoProject.Models.Database;
 using System;
 using System.Net.Http;
 using System.Threading.Tasks;

@@ -1,0 +1,350 @@
+// Stand-in for the phone and its user, not a real device: starts the Android head's launcher activity on the
+// headless Xamarin.Forms platform, draws the shown view as text and carries out the user's commands.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Text.RegularExpressions;
+using Rg.Plugins.Popup.Services;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace Headless
+{
+    public class Phone
+    {
+        class Item
+        {
+            public Action Tap;
+            public Action<string> Type;
+            public Action<int> Pick;
+        }
+
+        object mActivity;
+        Label mHeader;
+        readonly List<Item> mItems = new List<Item>();
+
+        public bool Stopped { get; private set; }
+        public object Activity => mActivity;
+
+        /// <summary>What Android does: creates the MainLauncher activity, OnCreate(null), OnStart, OnResume; then runs the queue.</summary>
+        public void Start()
+        {
+            Type oType = Assembly.Load("DemoProject.Droid").GetTypes().First(t => t.GetCustomAttributesData().Any(a =>
+                a.AttributeType.Name == "ActivityAttribute" && a.NamedArguments.Any(n => n.MemberName == "MainLauncher" && true.Equals(n.TypedValue.Value))));
+            HeadlessPlatform.OnMain(() =>
+            {
+                mActivity = Activator.CreateInstance(oType);
+                Call("OnCreate", (object)null);
+                Call("OnStart");
+                Call("OnResume");
+            });
+            RunUntilIdle();
+        }
+
+        public bool RunUntilIdle(int timeoutMs = 10000) { return HeadlessPlatform.RunUntilIdle(timeoutMs); }
+
+        void Call(string name, params object[] args)
+        {
+            var oMethod = mActivity.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .First(m => m.Name == name && m.GetParameters().Length == args.Length);
+            try
+            {
+                oMethod.Invoke(mActivity, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            }
+        }
+
+        /// <summary>
+        /// Commands: tap n, type n text, pick n index, menu, back, an alert's button (text or number), quit;
+        /// an empty command only waits. Afterwards the queue runs until the app waits.
+        /// </summary>
+        public void Do(string command)
+        {
+            Screen();
+            string[] aWords = (command ?? "quit").Trim().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+            string sVerb = aWords.Length > 0 ? aWords[0].ToLowerInvariant() : "";
+            var oDialog = HeadlessPlatform.Dialogs.FirstOrDefault();
+            Action oAction = null;
+            if (sVerb == "quit")
+            {
+                Stopped = true;
+                return;
+            }
+            if (sVerb != "" && oDialog != null)
+                oAction = Answer(oDialog, command.Trim());
+            else if (sVerb != "")
+                switch (sVerb)
+                {
+                    case "tap":
+                        oAction = Find(aWords, 2, i => i.Tap);
+                        break;
+                    case "type":
+                        var oType = Find(aWords, 2, i => i.Type);
+                        oAction = () => oType(aWords.Length > 2 ? aWords[2] : "");
+                        break;
+                    case "pick":
+                        var oPick = Find(aWords, 3, i => i.Pick);
+                        int iIndex = int.Parse(aWords[2]);
+                        oAction = () => oPick(iIndex);
+                        break;
+                    case "menu":
+                        var oFlyout = Flyout(Application.Current?.MainPage) ?? throw new ArgumentException("no menu here");
+                        oAction = () => oFlyout.IsPresented = true;
+                        break;
+                    case "back":
+                        oAction = () => Call("OnBackPressed");
+                        break;
+                    default:
+                        throw new ArgumentException("unknown command: " + command);
+                }
+            // The user's input reaches the app through the main-thread queue, as a touch does.
+            if (oAction != null)
+                HeadlessPlatform.Post(oAction);
+            RunUntilIdle();
+        }
+
+        T Find<T>(string[] words, int count, Func<Item, T> what) where T : class
+        {
+            if (words.Length < count || !int.TryParse(words[1], out int n) || n < 1 || n > mItems.Count || what(mItems[n - 1]) == null)
+                throw new ArgumentException("no such element for " + words[0] + ": " + string.Join(" ", words.Skip(1)));
+            return what(mItems[n - 1]);
+        }
+
+        static List<string> Buttons(object dialog)
+        {
+            if (dialog is AlertArguments oAlert)
+                return new[] { oAlert.Accept, oAlert.Cancel }.Where(s => s != null).ToList();
+            var oSheet = (ActionSheetArguments)dialog;
+            return (oSheet.Buttons ?? new string[0]).Concat(new[] { oSheet.Destruction, oSheet.Cancel }).Where(s => s != null).ToList();
+        }
+
+        static Action Answer(object dialog, string answer)
+        {
+            var vButtons = Buttons(dialog);
+            string sButton = int.TryParse(answer, out int n) && n >= 1 && n <= vButtons.Count ? vButtons[n - 1]
+                : vButtons.FirstOrDefault(b => b.Equals(answer, StringComparison.OrdinalIgnoreCase))
+                ?? throw new ArgumentException("answer the dialog with one of: " + string.Join(", ", vButtons));
+            return () =>
+            {
+                HeadlessPlatform.Dialogs.Remove(dialog);
+                if (dialog is AlertArguments oAlert)
+                    oAlert.SetResult(sButton == oAlert.Accept);
+                else
+                    ((ActionSheetArguments)dialog).SetResult(sButton);
+            };
+        }
+
+        /// <summary>The screen as text: title, the shown view's elements, the top popup, a pending alert.</summary>
+        public string Screen()
+        {
+            var vLines = new List<string>();
+            HeadlessPlatform.OnMain(() =>
+            {
+                mItems.Clear();
+                string sTitle = "";
+                Page oPage = Shown(Application.Current?.MainPage, ref sTitle);
+                // The app draws its own header: a label that the page hands out with GetHeader().
+                mHeader = oPage?.GetType().GetMethod("GetHeader", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null)?.Invoke(oPage, null) as Label;
+                if (!string.IsNullOrEmpty(mHeader?.Text))
+                    sTitle = mHeader.Text;
+                vLines.Add("== " + sTitle + " ==");
+                if (oPage != null)
+                    Walk(oPage, vLines);
+                var oPopup = PopupNavigation.Instance.PopupStack.LastOrDefault();
+                if (oPopup != null)
+                {
+                    vLines.Add("-- Popup --");
+                    Walk(oPopup, vLines);
+                }
+                var oDialog = HeadlessPlatform.Dialogs.FirstOrDefault();
+                if (oDialog != null)
+                {
+                    var oAlert = oDialog as AlertArguments;
+                    vLines.Add("-- " + (oAlert?.Title ?? ((ActionSheetArguments)oDialog).Title) + " --");
+                    if (!string.IsNullOrEmpty(oAlert?.Message))
+                        vLines.Add(oAlert.Message);
+                    vLines.Add(string.Join("  ", Buttons(oDialog).Select((b, i) => "(" + (i + 1) + ") " + b)));
+                }
+            });
+            return string.Join(Environment.NewLine, vLines);
+        }
+
+        static Page Shown(Page page, ref string title)
+        {
+            if (page == null)
+                return null;
+            if (page.Navigation.ModalStack.Count > 0 && page == Application.Current?.MainPage)
+                page = page.Navigation.ModalStack.Last();
+            if (!string.IsNullOrEmpty(page.Title))
+                title = page.Title;
+            switch (page)
+            {
+                case FlyoutPage oFlyout: return Shown(oFlyout.IsPresented ? oFlyout.Flyout : oFlyout.Detail, ref title);
+                case NavigationPage oNavigation: return Shown(oNavigation.CurrentPage, ref title);
+                case TabbedPage oTabbed: return Shown(oTabbed.CurrentPage, ref title);
+                default: return page;
+            }
+        }
+
+        static FlyoutPage Flyout(Page page)
+        {
+            switch (page)
+            {
+                case FlyoutPage oFlyout: return oFlyout;
+                case NavigationPage oNavigation: return Flyout(oNavigation.CurrentPage);
+                case TabbedPage oTabbed: return Flyout(oTabbed.CurrentPage);
+                default: return null;
+            }
+        }
+
+        string Number(Item item)
+        {
+            mItems.Add(item);
+            return "[" + mItems.Count + "] ";
+        }
+
+        static Action Tapper(Element element)
+        {
+            var oGesture = (element as View)?.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault();
+            return oGesture == null ? null : (Action)(() => oGesture.SendTapped((View)element));
+        }
+
+        static string Name(VisualElement element)
+        {
+            return (element as InputView)?.Placeholder is string s && s != "" ? s : element.StyleId ?? element.AutomationId ?? element.GetType().Name;
+        }
+
+        // group false: the element is drawn as a row already, its own tap belongs to the row.
+        void Walk(Element element, List<string> lines, bool group = true)
+        {
+            if (element is VisualElement oVisual && !oVisual.IsVisible || element == mHeader)
+                return;
+            Action oTap = group ? Tapper(element) : null;
+            switch (element)
+            {
+                case InputView oInput:
+                    string sText = Text(oInput.Text) ?? "";
+                    lines.Add(Number(new Item { Type = s => oInput.Text = s }) + Name(oInput) + ": " + (oInput is Entry oEntry && oEntry.IsPassword ? new string('*', sText.Length) : sText));
+                    return;
+                case Button oButton:
+                    lines.Add(Number(new Item { Tap = oButton.SendClicked }) + "<" + Text(oButton.Text) + ">");
+                    return;
+                case Picker oPicker:
+                    lines.Add(Number(new Item { Pick = i => oPicker.SelectedIndex = i }) + (oPicker.Title ?? Name(oPicker)) + ": " + (oPicker.SelectedIndex >= 0 && oPicker.SelectedIndex < oPicker.Items.Count ? oPicker.Items[oPicker.SelectedIndex] : "")
+                        + "  (" + string.Join(", ", oPicker.Items.Select((s, i) => i + " " + s)) + ")");
+                    return;
+                case DatePicker oDate:
+                    lines.Add(Number(new Item { Type = s => oDate.Date = DateTime.Parse(s) }) + Name(oDate) + ": " + oDate.Date.ToString("d"));
+                    return;
+                case Switch oSwitch:
+                    lines.Add(Number(new Item { Tap = () => oSwitch.IsToggled = !oSwitch.IsToggled }) + Name(oSwitch) + ": " + (oSwitch.IsToggled ? "on" : "off"));
+                    return;
+                case CheckBox oCheck:
+                    lines.Add(Number(new Item { Tap = () => oCheck.IsChecked = !oCheck.IsChecked }) + Name(oCheck) + ": " + (oCheck.IsChecked ? "[x]" : "[ ]"));
+                    return;
+                case Label oLabel:
+                    string sLabel = Text(oLabel.FormattedText?.ToString() ?? oLabel.Text);
+                    if (oTap != null)
+                        lines.Add(Number(new Item { Tap = oTap }) + sLabel);
+                    else if (!string.IsNullOrWhiteSpace(sLabel))
+                        lines.Add(sLabel);
+                    return;
+                case ListView oList:
+                    if (oList.Header is Element oHeader)
+                        Walk(oHeader, lines);
+                    var vCells = ((ITemplatedItemsView<Cell>)oList).TemplatedItems;
+                    for (int i = 0; i < vCells.Count; i++)
+                    {
+                        int iRow = i;
+                        Cell oCell = vCells[i];
+                        Row(oCell is ViewCell oViewCell ? oViewCell.View : null, oCell is TextCell oTextCell ? oTextCell.Text + " " + oTextCell.Detail : null,
+                            () => oList.NotifyRowTapped(iRow, oCell), lines);
+                    }
+                    if (oList.Footer is Element oFooter)
+                        Walk(oFooter, lines);
+                    return;
+                case ItemsView oItems:
+                    foreach (object oItem in oItems.ItemsSource ?? new object[0])
+                    {
+                        var oTemplate = oItems.ItemTemplate is DataTemplateSelector oSelector ? oSelector.SelectTemplate(oItem, oItems) : oItems.ItemTemplate;
+                        var oContent = oTemplate?.CreateContent() as View;
+                        if (oContent != null)
+                        {
+                            oContent.BindingContext = oItem;
+                            oContent.Parent = oItems;
+                        }
+                        var oSelectable = oItems as SelectableItemsView;
+                        Row(oContent, oContent == null ? oItem?.ToString() : null, oSelectable != null && oSelectable.SelectionMode != SelectionMode.None ? () => oSelectable.SelectedItem = oItem : (Action)null, lines);
+                    }
+                    return;
+            }
+            var vChildren = ((IElementController)element).LogicalChildren.ToList();
+            if (element is Layout && BindableLayout.GetItemsSource(element) != null)
+            {
+                foreach (var oChild in vChildren)
+                    Row(oChild as View, null, null, lines);
+                return;
+            }
+            if (oTap != null)
+            {
+                Row(element as View, null, oTap, lines, true);
+                return;
+            }
+            foreach (var oChild in vChildren)
+                Walk(oChild, lines);
+        }
+
+        // One line; icon font glyphs (private use area) show as their code, e.g. \uf00d.
+        static string Text(string text)
+        {
+            return text == null ? null : Regex.Replace(text.Replace("\n", " "), "[\ue000-\uf8ff]", m => "\\u" + ((int)m.Value[0]).ToString("x4"));
+        }
+
+        // Image, ImageButton and the image stand-ins all have a Source.
+        static string Picture(Element element)
+        {
+            var oSource = element?.GetType().GetProperty("Source")?.GetValue(element) as ImageSource;
+            return oSource is FileImageSource oFile ? "image " + Path.GetFileNameWithoutExtension(oFile.File) : oSource is UriImageSource oUri ? "image " + oUri.Uri : null;
+        }
+
+        // One numbered line for a list row or a tappable group: its texts joined; the elements in it keep their own numbers.
+        // A tappable group with controls in it (keep) shows its elements in their order after its number instead.
+        void Row(View content, string text, Action tap, List<string> lines, bool keep = false)
+        {
+            var oItem = new Item();
+            string sNumber = Number(oItem);
+            int iAt = mItems.Count;
+            var vInner = new List<string>();
+            if (content != null)
+            {
+                vInner.Add(Picture(content) ?? "");
+                Walk(content, vInner, false);
+            }
+            oItem.Tap = Tapper(content) ?? tap;
+            var vNumbered = vInner.Where(s => Regex.IsMatch(s, @"^\[\d+\] ")).ToList();
+            // A row whose only control is one tappable element is that element.
+            if (oItem.Tap == null && vNumbered.Count == 1 && mItems.Count == iAt + 1 && mItems[iAt].Type == null && mItems[iAt].Pick == null)
+            {
+                oItem.Tap = mItems[iAt].Tap;
+                mItems.RemoveAt(iAt);
+                vInner[vInner.IndexOf(vNumbered[0])] = Regex.Replace(vNumbered[0], @"^\[\d+\] ", "");
+                vNumbered.Clear();
+            }
+            if (keep && vNumbered.Count > 0)
+            {
+                lines.Add(sNumber + "(tap)");
+                lines.AddRange(vInner.Where(s => !string.IsNullOrWhiteSpace(s)));
+                return;
+            }
+            string sTexts = string.Join(" | ", vInner.Except(vNumbered).Concat(new[] { text }).Where(s => !string.IsNullOrWhiteSpace(s)).Select(s => s.Trim()));
+            lines.Add(sNumber + (sTexts == "" ? "-" : sTexts));
+            lines.AddRange(vNumbered);
+        }
+    }
+}
