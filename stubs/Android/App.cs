@@ -44,7 +44,10 @@ namespace Android.App
         protected virtual void OnNewIntent(Intent intent) { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, [Runtime.GeneratedEnum] Content.PM.Permission[] grantResults) { }
-        public virtual void OnBackPressed() { }
+        // Android's default for the back key: the activity finishes.
+        public virtual void OnBackPressed() { Finish(); }
+        public bool IsFinishing { get; private set; }
+        public void Finish() { IsFinishing = true; }
 
         // No other activity runs on the stand-in device: the started one is cancelled at once, and its answer comes on the main thread.
         public void StartActivityForResult(Intent intent, int requestCode)

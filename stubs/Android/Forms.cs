@@ -41,10 +41,11 @@ namespace Xamarin.Forms.Platform.Android
     {
         protected void LoadApplication(Application application) => Headless.HeadlessPlatform.Start(application);
 
-        // The back key goes to the shown page; if it does not handle it, nothing more happens.
+        // The back key goes to the shown page; if it does not handle it, the activity finishes.
         public override void OnBackPressed()
         {
-            Application.Current?.MainPage?.SendBackButtonPressed();
+            if (!(Application.Current?.MainPage?.SendBackButtonPressed() ?? false))
+                base.OnBackPressed();
         }
     }
 

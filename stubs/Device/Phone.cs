@@ -24,10 +24,16 @@ namespace Headless
 
         object mActivity;
         Label mHeader;
+        ListView mPull;
+        CarouselView mCarousel;
+        // The view made for each item of an items view, made once as a renderer does.
+        readonly System.Runtime.CompilerServices.ConditionalWeakTable<ItemsView, Dictionary<object, View>> mCells = new System.Runtime.CompilerServices.ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
         readonly List<Item> mItems = new List<Item>();
 
         public bool Stopped { get; private set; }
         public object Activity => mActivity;
+        /// <summary>The screens shown while the app started, each one that differed from the one before.</summary>
+        public readonly List<string> Started = new List<string>();
 
         /// <summary>What Android does: creates the MainLauncher activity, OnCreate(null), OnStart, OnResume; then runs the queue.</summary>
         public void Start()
@@ -41,7 +47,29 @@ namespace Headless
                 Call("OnStart");
                 Call("OnResume");
             });
-            RunUntilIdle();
+            Started.Clear();
+            Action oShown = () =>
+            {
+                try
+                {
+                    string sScreen = Screen();
+                    if (Started.LastOrDefault() != sScreen)
+                        Started.Add(sScreen);
+                }
+                catch (Exception)
+                {
+                    // a screen half built
+                }
+            };
+            HeadlessPlatform.Ran += oShown;
+            try
+            {
+                RunUntilIdle();
+            }
+            finally
+            {
+                HeadlessPlatform.Ran -= oShown;
+            }
         }
 
         public bool RunUntilIdle(int timeoutMs = 10000) { return HeadlessPlatform.RunUntilIdle(timeoutMs); }
@@ -61,7 +89,7 @@ namespace Headless
         }
 
         /// <summary>
-        /// Commands: tap n, type n text, pick n index, menu, back, an alert's button (text or number), quit;
+        /// Commands: tap n, type n text, pick n index, menu, back, refresh (pulls the shown list down), swipe (the shown carousel to its next item), an alert's button (text or number), quit;
         /// an empty command only waits. Afterwards the queue runs until the app waits.
         /// </summary>
         public void Do(string command)
@@ -100,6 +128,14 @@ namespace Headless
                     case "back":
                         oAction = () => Call("OnBackPressed");
                         break;
+                    case "refresh":
+                        var oPull = mPull ?? throw new ArgumentException("no list to pull here");
+                        oAction = oPull.BeginRefresh;
+                        break;
+                    case "swipe":
+                        var oCarousel = mCarousel ?? throw new ArgumentException("no carousel here");
+                        oAction = () => oCarousel.Position = Math.Min(oCarousel.Position + 1, oCarousel.ItemsSource.Cast<object>().Count() - 1);
+                        break;
                     default:
                         throw new ArgumentException("unknown command: " + command);
                 }
@@ -107,6 +143,17 @@ namespace Headless
             if (oAction != null)
                 HeadlessPlatform.Post(oAction);
             RunUntilIdle();
+            // An activity that finished (the back key on the first page) ends the app, as on Android.
+            if ((mActivity as Android.App.Activity)?.IsFinishing == true && !Stopped)
+            {
+                HeadlessPlatform.OnMain(() =>
+                {
+                    Call("OnPause");
+                    Call("OnStop");
+                    Call("OnDestroy");
+                });
+                Stopped = true;
+            }
         }
 
         T Find<T>(string[] words, int count, Func<Item, T> what) where T : class
@@ -129,7 +176,7 @@ namespace Headless
             var vButtons = Buttons(dialog);
             string sButton = int.TryParse(answer, out int n) && n >= 1 && n <= vButtons.Count ? vButtons[n - 1]
                 : vButtons.FirstOrDefault(b => b.Equals(answer, StringComparison.OrdinalIgnoreCase))
-                ?? throw new ArgumentException("answer the dialog with one of: " + string.Join(", ", vButtons));
+                ?? throw new ArgumentException("answer the dialog " + ((dialog as AlertArguments)?.Message ?? "") + " with one of: " + string.Join(", ", vButtons));
             return () =>
             {
                 HeadlessPlatform.Dialogs.Remove(dialog);
@@ -147,6 +194,8 @@ namespace Headless
             HeadlessPlatform.OnMain(() =>
             {
                 mItems.Clear();
+                mPull = null;
+                mCarousel = null;
                 string sTitle = "";
                 Page oPage = Shown(Application.Current?.MainPage, ref sTitle);
                 // The app draws its own header: a label that the page hands out with GetHeader().
@@ -215,6 +264,18 @@ namespace Headless
             return oGesture == null ? null : (Action)(() => oGesture.SendTapped((View)element));
         }
 
+        // What a renderer does for an entry or editor shown: the app's Focus() / Unfocus() give or take its focus.
+        VisualElement mFocused;
+
+        void OnFocusChangeRequested(object sender, VisualElement.FocusRequestArgs args)
+        {
+            if (args.Focus && mFocused != null && mFocused != sender)
+                ((IVisualElementController)mFocused).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+            mFocused = args.Focus ? (VisualElement)sender : null;
+            ((IVisualElementController)sender).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, args.Focus);
+            args.Result = true;
+        }
+
         static string Name(VisualElement element)
         {
             return (element as InputView)?.Placeholder is string s && s != "" ? s : element.StyleId ?? element.AutomationId ?? element.GetType().Name;
@@ -230,7 +291,9 @@ namespace Headless
             {
                 case InputView oInput:
                     string sText = Text(oInput.Text) ?? "";
-                    lines.Add(Number(new Item { Type = s => oInput.Text = s }) + Name(oInput) + ": " + (oInput is Entry oEntry && oEntry.IsPassword ? new string('*', sText.Length) : sText));
+                    oInput.FocusChangeRequested -= OnFocusChangeRequested;
+                    oInput.FocusChangeRequested += OnFocusChangeRequested;
+                    lines.Add(Number(new Item { Type = s => oInput.Text = s }) + Name(oInput) + ": " + (oInput is Entry oEntry && oEntry.IsPassword ? new string('*', sText.Length) : sText) + (oInput.IsFocused ? "  (focus)" : ""));
                     return;
                 case Button oButton:
                     lines.Add(Number(new Item { Tap = oButton.SendClicked }) + "<" + Text(oButton.Text) + ">");
@@ -255,7 +318,14 @@ namespace Headless
                     else if (!string.IsNullOrWhiteSpace(sLabel))
                         lines.Add(sLabel);
                     return;
+                case Xamarin.Forms.GoogleMaps.Map oMap:
+                    lines.AddRange(oMap.Pins.Select(p => "pin " + p.Label + " | " + p.Address));
+                    return;
                 case ListView oList:
+                    if (oList.IsPullToRefreshEnabled)
+                        mPull = oList;
+                    if (oList.IsRefreshing)
+                        lines.Add("(refreshing)");
                     if (oList.Header is Element oHeader)
                         Walk(oHeader, lines);
                     var vCells = ((ITemplatedItemsView<Cell>)oList).TemplatedItems;
@@ -270,18 +340,30 @@ namespace Headless
                         Walk(oFooter, lines);
                     return;
                 case ItemsView oItems:
-                    foreach (object oItem in oItems.ItemsSource ?? new object[0])
+                    var vItems = oItems.ItemsSource?.Cast<object>() ?? new object[0];
+                    // A carousel shows the one item at its position.
+                    if (oItems is CarouselView oShown)
+                        vItems = vItems.Skip((mCarousel = oShown).Position).Take(1);
+                    mCells.TryGetValue(oItems, out var vOld);
+                    var vViews = new Dictionary<object, View>(ReferenceEqualityComparer.Instance);
+                    foreach (object oItem in vItems)
                     {
-                        var oTemplate = oItems.ItemTemplate is DataTemplateSelector oSelector ? oSelector.SelectTemplate(oItem, oItems) : oItems.ItemTemplate;
-                        var oContent = oTemplate?.CreateContent() as View;
-                        if (oContent != null)
+                        View oContent = null;
+                        if (vOld?.TryGetValue(oItem, out oContent) != true)
                         {
-                            oContent.BindingContext = oItem;
-                            oContent.Parent = oItems;
+                            var oTemplate = oItems.ItemTemplate is DataTemplateSelector oSelector ? oSelector.SelectTemplate(oItem, oItems) : oItems.ItemTemplate;
+                            oContent = oTemplate?.CreateContent() as View;
+                            if (oContent != null)
+                            {
+                                oContent.BindingContext = oItem;
+                                oContent.Parent = oItems;
+                            }
                         }
+                        vViews[oItem] = oContent;
                         var oSelectable = oItems as SelectableItemsView;
                         Row(oContent, oContent == null ? oItem?.ToString() : null, oSelectable != null && oSelectable.SelectionMode != SelectionMode.None ? () => oSelectable.SelectedItem = oItem : (Action)null, lines);
                     }
+                    mCells.AddOrUpdate(oItems, vViews);
                     return;
             }
             var vChildren = ((IElementController)element).LogicalChildren.ToList();
@@ -306,11 +388,13 @@ namespace Headless
             return text == null ? null : Regex.Replace(text.Replace("\n", " "), "[\ue000-\uf8ff]", m => "\\u" + ((int)m.Value[0]).ToString("x4"));
         }
 
-        // Image, ImageButton and the image stand-ins all have a Source.
+        // Image, ImageButton and the image stand-ins all have a Source; a font image shows its font and glyph.
         static string Picture(Element element)
         {
             var oSource = element?.GetType().GetProperty("Source")?.GetValue(element) as ImageSource;
-            return oSource is FileImageSource oFile ? "image " + Path.GetFileNameWithoutExtension(oFile.File) : oSource is UriImageSource oUri ? "image " + oUri.Uri : null;
+            return oSource is FileImageSource oFile ? "image " + Path.GetFileNameWithoutExtension(oFile.File) : oSource is UriImageSource oUri ? "image " + oUri.Uri
+                : oSource is FontImageSource oFont ? "image " + Path.GetFileNameWithoutExtension(oFont.FontFamily?.Split('#')[0]) + " " + Text(oFont.Glyph)
+                : oSource is StreamImageSource ? "image (stream)" : null;
         }
 
         // One numbered line for a list row or a tappable group: its texts joined; the elements in it keep their own numbers.

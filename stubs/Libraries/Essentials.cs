@@ -27,7 +27,7 @@ namespace Xamarin.Essentials
 
     public static class SecureStorage
     {
-        static readonly string mFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), "securestorage.json");
+        static string mFile => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create), "securestorage.json");
         static readonly DataContractJsonSerializer mSerializer = new DataContractJsonSerializer(typeof(Dictionary<string, string>), new DataContractJsonSerializerSettings { UseSimpleDictionaryFormat = true });
 
         static Dictionary<string, string> Read()

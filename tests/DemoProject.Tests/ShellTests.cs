@@ -1,3 +1,4 @@
+using DemoProject.Pages;
 using Xunit;
 
 namespace DemoProject.Tests
@@ -13,6 +14,55 @@ namespace DemoProject.Tests
                 oApp.Menu(sEntry);
                 Assert.StartsWith("== " + (sEntry == "Start" ? " ==" : sEntry), oApp.Screen);
             }
+        }
+
+        [Fact]
+        public void StartPageShowsTheBackendsInfos()
+        {
+            using var oApp = new TestApp(bStart: false);
+            oApp.Phone.Start();
+            Assert.Matches(@"-- Popup --\r?\n\[\d+\] image http", oApp.Screen);
+            Assert.Contains("Wochenplaner mit Bewegungspunkten", oApp.Screen);
+            Assert.Contains("Über die Feiertage finden keine Gruppentreffen statt.", oApp.Screen);
+            oApp.Tap("<Schließen>");
+            Assert.DoesNotContain("-- Popup --", oApp.Screen);
+        }
+
+        // Each tap opens its page in back mode; the back key and the header's back button return to the start page.
+        [Fact]
+        public void StartPageTapsOpenTheirPagesAndBackReturns()
+        {
+            using var oApp = new TestApp();
+            oApp.Tap("image StartAktion");
+            Assert.StartsWith("== Aktuell ==", oApp.Screen);
+            Assert.Contains("Adventaktion im Gruppentreffen", oApp.Screen);
+            oApp.Do("back");
+            Assert.StartsWith("==  ==", oApp.Screen);
+
+            int iSpinner = 0;
+            oApp.App.PageAppearing += (sender, page) => iSpinner += page is SpinnerPopup ? 1 : 0;
+            oApp.Tap("image StartFusszeile");
+            Assert.StartsWith("== Impressum ==", oApp.Screen);
+            Assert.Matches(@"App Version: \d", oApp.Screen);
+            Assert.Contains("Allgemeine Geschäftsbedingungen", oApp.Screen);
+            Assert.Equal(1, iSpinner);
+            Assert.DoesNotContain("-- Popup --", oApp.Screen);
+            oApp.Tap("<←>");
+            Assert.Contains("image StartFusszeile", oApp.Screen);
+
+            // The programme frame shows once a member with a programme has logged in on the membership tab.
+            Assert.DoesNotContain("Mein Programm", oApp.Screen);
+            oApp.Tap("image StartZalneRia");
+            Assert.StartsWith("== Profil ==", oApp.Screen);
+            oApp.Type("Email", "anna.berger@example.at");
+            oApp.Type("Passwort", "Apfel2024");
+            oApp.Tap("<Anmelden>");
+            oApp.Menu("Start");
+            oApp.Tap("<Schließen>");
+            oApp.Tap("Mein Programm");
+            Assert.StartsWith("== Fragebogen ==", oApp.Screen);
+            oApp.Do("back");
+            Assert.Contains("Mein Programm", oApp.Screen);
         }
     }
 }

@@ -1,6 +1,7 @@
 // The tests' one helper: starts the backend replacement on a free loopback port with a data folder of the test's own,
 // and the app as stubs/Device does, in a phone folder of the test's own; then drives it with the device's commands.
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -57,6 +58,14 @@ namespace DemoProject.Tests
 
         public void Do(string sCommand) => Phone.Do(sCommand);
 
+        /// <summary>Waits (at most 5 s) until the app has done what it does after a delay of its own (the page's tabs, a search pause).</summary>
+        public void Until(Func<bool> bDone)
+        {
+            for (var oWatch = Stopwatch.StartNew(); !bDone() && oWatch.ElapsedMilliseconds < 5000;)
+                Do("");
+            Assert.True(bDone(), "still waiting; the screen:\n" + Screen);
+        }
+
         /// <summary>The number of the first numbered element whose line matches the pattern.</summary>
         public int Find(string sPattern)
         {
@@ -80,14 +89,16 @@ namespace DemoProject.Tests
         public void Login(string sEmail = "anna.berger@example.at", string sPasswort = "Apfel2024")
         {
             Menu("Profil");
+            Tap("Mitgliedschaft");
             Type("Email", sEmail);
             Type("Passwort", sPasswort);
             Tap("<Anmelden>");
         }
 
-        /// <summary>Makes a seeded user of this test's data a paying member (their payment month is this one).</summary>
-        public static void Paying(string sData, string sEmail = "anna.berger@example.at")
+        /// <summary>Makes the first seeded user of this test's data a paying member (their payment month is this one).</summary>
+        public static void Paying(string sData)
         {
+            const string sEmail = "anna.berger@example.at";
             string sFile = Path.Combine(sData, "users.json");
             string sMonth = DateTime.Today.ToString("yyyy-MM-01 00:00:00");
             string sUsers = File.ReadAllText(sFile);
@@ -99,7 +110,9 @@ namespace DemoProject.Tests
 
         public void Dispose()
         {
+            Phone.RunUntilIdle();
             mServer.Stop();
+            try { Directory.Delete(Home, true); } catch (IOException) { }
         }
 
         static void Copy(string sFrom, string sTo)

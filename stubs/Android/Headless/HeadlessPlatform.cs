@@ -36,6 +36,8 @@ namespace Headless
         public static readonly List<object> Dialogs = new List<object>();
         /// <summary>Exceptions thrown by work on the main thread (on a phone the app would close).</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
+        /// <summary>Raised on the main thread after each piece of queued work.</summary>
+        public static event Action Ran;
 
         static HeadlessPlatform()
         {
@@ -85,7 +87,7 @@ namespace Headless
             Action oTick = null;
             oTick = () =>
             {
-                if (callback())
+                if (mRepeated = callback())
                     StartTimer(interval, callback);
             };
             lock (mLock)
@@ -111,7 +113,10 @@ namespace Headless
             }
         }
 
-        /// <summary>Runs the queued work and the timers that are due; true if anything ran.</summary>
+        // A timer tick that goes on ticking (e.g. a clock) is no work the app is busy with.
+        static bool mRepeated;
+
+        /// <summary>Runs the queued work and the timers that are due; true if anything ran besides ticks that go on.</summary>
         public static bool RunPending()
         {
             bool bRan = false;
@@ -120,7 +125,7 @@ namespace Headless
                 Action oNext;
                 for (int i = 0; i < 10000 && (oNext = Next()) != null; i++)
                 {
-                    bRan = true;
+                    mRepeated = false;
                     try
                     {
                         oNext();
@@ -130,6 +135,8 @@ namespace Headless
                         Errors.Add(e);
                         Console.Error.WriteLine("! " + e);
                     }
+                    bRan |= !mRepeated;
+                    Ran?.Invoke();
                 }
                 EnablePages();
             });
@@ -139,7 +146,7 @@ namespace Headless
         /// <summary>
         /// Runs the queue until the app waits: nothing ran for quietMs (1.2 s if a timer was started meanwhile, e.g. a
         /// Task.Delay whose work comes back later) and no async handler is still going, or the app waits for the user
-        /// (an alert, or the same popup on top for a second). At most timeoutMs; false if that ran out.
+        /// (an alert, or the same popup on top for a second); never while a request of HttpClient is under way. At most timeoutMs; false if that ran out.
         /// </summary>
         public static bool RunUntilIdle(int timeoutMs = 10000, int quietMs = 50)
         {
@@ -157,11 +164,33 @@ namespace Headless
                     oPopup = oTop;
                     lPopupSince = lNow;
                 }
-                if (lNow - lQuiet >= (ActiveTimers > lTimers ? 1200 : quietMs) && (mOperations <= 0 || Dialogs.Count > 0 || (oPopup != null && lNow - lPopupSince >= 1000)))
+                if (lNow - lQuiet >= (ActiveTimers > lTimers ? 1200 : quietMs) && mRequests.Count <= 0 && (mOperations <= 0 || Dialogs.Count > 0 || (oPopup != null && lNow - lPopupSince >= 1000)))
                     return true;
                 mSignal.WaitOne(5);
             }
             return false;
+        }
+
+        // Requests of HttpClient still under way (its own events): the app waits for the network, not for the user.
+        static readonly Requests mRequests = new Requests();
+
+        class Requests : System.Diagnostics.Tracing.EventListener
+        {
+            public int Count;
+
+            protected override void OnEventSourceCreated(System.Diagnostics.Tracing.EventSource source)
+            {
+                if (source.Name == "System.Net.Http")
+                    EnableEvents(source, System.Diagnostics.Tracing.EventLevel.Informational);
+            }
+
+            protected override void OnEventWritten(System.Diagnostics.Tracing.EventWrittenEventArgs e)
+            {
+                if (e.EventName == "RequestStart")
+                    Interlocked.Increment(ref Count);
+                else if (e.EventName == "RequestStop")
+                    Interlocked.Decrement(ref Count);
+            }
         }
 
         static Action Next()
@@ -247,7 +276,7 @@ namespace Headless
         // The app's isolated storage (UriImageSource keeps its cache there): a real folder.
         class Store : IIsolatedStorageFile
         {
-            static readonly string mRoot = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "IsolatedStorage");
+            static string mRoot => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "IsolatedStorage");
             static string Full(string path) { return Path.Combine(mRoot, path); }
             public Task CreateDirectoryAsync(string path) { Directory.CreateDirectory(Full(path)); return Task.FromResult(0); }
             public Task<bool> GetDirectoryExistsAsync(string path) { return Task.FromResult(Directory.Exists(Full(path))); }

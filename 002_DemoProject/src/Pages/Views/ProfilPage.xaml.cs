@@ -379,6 +379,7 @@ namespace DemoProject.Pages.Views
 			}
 			else if (await ThisApp.CurrentApp.Database.BackupDatabase(this))
 			{
+				UpdateImage();
 				await ThisApp.DisplayAlert("Daten wurden am Server gesichert", "Vorgang erfolgreich", "OK");
 			}
 			else

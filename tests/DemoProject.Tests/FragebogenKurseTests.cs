@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Linq;
+using DemoProject.Pages.Views;
+using Newtonsoft.Json.Linq;
+using Xamarin.Forms;
+using Xunit;
+
+namespace DemoProject.Tests
+{
+    public class FragebogenKurseTests
+    {
+        // A paying member without a questionnaire is led to it after login; the answers' programme (two of three name L) is kept.
+        [Fact]
+        public void QuestionnaireSetsTheProgramme()
+        {
+            using var oApp = new TestApp(TestApp.Paying);
+            oApp.Login();
+            Assert.StartsWith("== Fragebogen ==", oApp.Screen);
+            oApp.Do("pick " + oApp.Find("Bitte wählen") + " 2");
+            oApp.Do("pick " + (oApp.Find("Bitte wählen") + 1) + " 2");
+            oApp.Do("pick " + (oApp.Find("Bitte wählen") + 2) + " 0");
+            oApp.Tap("<Absenden>");
+            Assert.StartsWith("== Profil ==", oApp.Screen);
+            Assert.Equal((Color)oApp.App.Resources["LilaColor"], ((ProfilPage)oApp.App.Navigation.Active()).FarbeEx);
+            Assert.Equal("L", (string)Anna(oApp)["Farbe"]);
+
+            oApp.Tap("<Aktualisieren>");
+            Assert.Equal("L", oApp.App.Database.SelectRows<ProfilClass>().Single().Farbe);
+            oApp.Menu("Start");
+            Assert.Contains("Mein Programm", oApp.Screen);
+            Assert.Equal("L", ((StartPage)oApp.App.Navigation.Active()).Farbe);
+        }
+
+        [Fact]
+        public void UnansweredQuestionSendsNothing()
+        {
+            using var oApp = new TestApp();
+            oApp.Login();
+            oApp.Tap("Einstellungen");
+            oApp.Tap(@"\uf129");
+            oApp.Do("pick " + oApp.Find("Bitte wählen") + " 2");
+            oApp.Do("pick " + (oApp.Find("Bitte wählen") + 2) + " 2");
+            oApp.Tap("<Absenden>");
+            Assert.Contains("-- Fragebogen --\nBitte beantworte alle Fragen", oApp.Screen.Replace("\r", ""));
+            oApp.Do("OK");
+            Assert.StartsWith("== Fragebogen ==", oApp.Screen);
+            Assert.Null((string)Anna(oApp)["Antworten"]);
+            Assert.Equal("G", oApp.App.Profil.Farbe);
+        }
+
+        // Without a position the list keeps the backend's order; with one it shows distances, nearest first. The map has a pin per course.
+        [Fact]
+        public void CoursesOrderByDistance()
+        {
+            using var oApp = new TestApp();
+            oApp.Menu("Kurse");
+            Assert.Matches(@"\] Abendgruppe Wien-Mariahilf \| Mariahilfer Straße 88, 1070 Wien\r?\n\[\d+\] Morgengruppe Graz-Zentrum \| [^\n]*Graz\r?\n", oApp.Screen);
+            Assert.DoesNotContain(" km", oApp.Screen);
+
+            Environment.SetEnvironmentVariable("DEVICE_POSITION", "48.3,14.29");
+            oApp.Menu("Kurse");
+            Assert.Matches(@"\] Bewegungsgruppe Linz-Urfahr \| Hauptstraße 5, 4040 Linz \| 1,5 km\r?\n\[\d+\] Abendgruppe Wien-Mariahilf \| [^\n]* \| 152,6 km\r?\n\[\d+\] Morgengruppe Graz-Zentrum \| [^\n]* \| 161,5 km", oApp.Screen);
+
+            oApp.Tap("<Karte>");
+            Assert.StartsWith("== Kursorte ==", oApp.Screen);
+            Assert.Equal(3, oApp.Screen.Split('\n').Count(s => s.StartsWith("pin ")));
+            Assert.Contains("pin Morgengruppe Graz-Zentrum | Herrengasse 12, 8010 Graz", oApp.Screen);
+        }
+
+        static JObject Anna(TestApp oApp)
+        {
+            return JArray.Parse(File.ReadAllText(Path.Combine(oApp.Data, "users.json"))).Cast<JObject>().Single(o => (string)o["Email"] == "anna.berger@example.at");
+        }
+    }
+}

@@ -1,0 +1,185 @@
+using System;
+using System.IO;
+using System.Linq;
+using Android.Content;
+using Android.Content.PM;
+using DemoProject.Controls;
+using DemoProject.Droid;
+using Headless;
+using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
+using Xunit;
+
+namespace DemoProject.Tests
+{
+    public class HeadTests
+    {
+        [Fact]
+        public void StartShowsSplashStepsThenStartPage()
+        {
+            using var oApp = new TestApp();
+            string[] aSteps = { "1 - Los gehts", "2 - Initialisierung", "3 - Datenbank öffnen", "4 - Daten überprüfen", "5 - Status überprüfen", "6 - Starten" };
+            int iStep = 0;
+            foreach (string sScreen in oApp.Phone.Started)
+                if (iStep < aSteps.Length && sScreen.Contains(aSteps[iStep]))
+                    iStep++;
+            Assert.Equal(aSteps.Length, iStep);
+            foreach (string sImage in new[] { "StartZalneRia", "StartAktion", "StartFusszeile" })
+                Assert.Matches(@"\[\d+\] image " + sImage, oApp.Screen);
+            // The back key on the start page ends the app; the next start shows the programme the first one stored.
+            oApp.Do("back");
+            Assert.True(oApp.Phone.Stopped);
+            oApp.Start();
+            Assert.Matches(@"\[\d+\] Mein Programm", oApp.Screen);
+        }
+
+        [Fact]
+        public void StartWithoutBackendEndsOnStartPage()
+        {
+            using var oApp = new TestApp();
+            oApp.Login();
+            Environment.SetEnvironmentVariable("ROOT_URL", "http://127.0.0.1:1/");
+            oApp.Phone.Start();
+            Assert.Contains("5 - Status überprüfen", oApp.Screen);
+            while (HeadlessPlatform.Dialogs.Count > 0)
+                oApp.Do("OK");
+            Assert.Contains("image StartZalneRia", oApp.Screen);
+        }
+
+        [Fact]
+        public void PlatformUtilsHandleFilesFoldersAndZip()
+        {
+            using var oApp = new TestApp();
+            IPlatformUtilsClass oUtils = oApp.App.Utils;
+            string sFolder = oUtils.GetPersonalFolder("Test", "..", "Daten");
+            Assert.Equal(Path.Combine(oApp.Home, "Documents", "Daten"), sFolder);
+            Assert.True(Directory.Exists(oUtils.GetCacheFolder("Bilder")));
+            string sFile = oUtils.GetPersonalFile("a.txt", "Daten");
+            oUtils.SetFileContent(sFile, "Grüß Gott");
+            Assert.Equal(11, oUtils.GetFileSize(sFile));
+            oUtils.CopyFile(sFile, sFile + ".kopie");
+            oUtils.SetFileContent(sFile + ".alt", "alt");
+            oUtils.MoveFile(sFile + ".kopie", sFile + ".alt");
+            Assert.False(oUtils.FileExists(sFile + ".kopie"));
+            oUtils.ZipFile(sFile + ".alt", sFile + ".zip", true);
+            Assert.False(oUtils.FileExists(sFile + ".alt"));
+            Assert.Equal("Grüß Gott", System.Text.Encoding.UTF8.GetString(oUtils.UnzipFile(sFile + ".zip", sFile + ".neu")));
+        }
+
+        [Fact]
+        public void PlatformUtilsReachTheDevice()
+        {
+            using var oApp = new TestApp();
+            IPlatformUtilsClass oUtils = oApp.App.Utils;
+            Assert.True(oUtils.IsValidEmail("anna.berger@example.at"));
+            Assert.False(oUtils.IsValidEmail("anna.berger@example"));
+            var oOut = Console.Out;
+            var oLines = new StringWriter();
+            Console.SetOut(oLines);
+            try
+            {
+                oUtils.Share("Deine Erfolge", "Betreff", "Text", "/tmp/erfolge.png").Wait();
+                oUtils.StartTelephone("+43 1 234");
+                oUtils.ShowToast("Hallo");
+                oUtils.ShowLocalNotification("Titel", "Text", "Aktion");
+                oUtils.ShowSettingsUI();
+            }
+            finally
+            {
+                Console.SetOut(oOut);
+            }
+            string sLines = oLines.ToString();
+            Assert.Matches(@"StartActivity: Intent \{ android.intent.action.CHOOSER .*android.intent.action.SEND image/png .*file:///tmp/erfolge.png", sLines);
+            Assert.Contains("StartActivity: Intent { android.intent.action.DIAL tel:+43 1 234 }", sLines);
+            Assert.Contains("Toast: Hallo", sLines);
+            Assert.Contains("Notification 123: Titel / Text / Aktion", sLines);
+            Assert.Contains("StartActivity: Intent { android.settings.APPLICATION_DETAILS_SETTINGS package:", sLines);
+        }
+
+        [Fact]
+        public void DownloadFileIntoPersonalFolderAndRecord()
+        {
+            using var oApp = new TestApp();
+            var oAktuell = new AktuellClass { Nummer = "T1", Bild = Environment.GetEnvironmentVariable("ROOT_URL") + "media/info.png" };
+            oApp.App.Database.Insert(oAktuell);
+            // As the pages call it: not awaited; the file and its record come when the download is done.
+            HeadlessPlatform.Post(() => oApp.App.Utils.DownloadFile(oAktuell));
+            oApp.Do("");
+            string sFile = Path.Combine(oApp.Home, "Documents", "Aktuell", "T1.png");
+            Assert.Equal(File.ReadAllBytes(Path.Combine(oApp.Data, "media", "info.png")), File.ReadAllBytes(sFile));
+            AktuellClass oStored = oApp.App.Database.SelectRow<AktuellClass>("T1");
+            Assert.Equal(sFile, oStored.Datei);
+            Assert.False(oStored.DateiDownloading);
+        }
+
+        [Fact]
+        public void RenderersDrawTheControls()
+        {
+            using var oApp = new TestApp();
+            var oActivity = (Context)oApp.Phone.Activity;
+            foreach (CardShadow eShadow in Enum.GetValues(typeof(CardShadow)))
+            {
+                var oCard = Platform.CreateRendererWithContext(new CardContentView { ShadowType = eShadow }, oActivity);
+                Assert.Equal(eShadow == CardShadow.Normal ? Resource.Drawable.shadow : Resource.Drawable.shadow_all_rounded, oCard.View.Background.ResourceId);
+            }
+
+            var oButton = new ButtonBase();
+            int iClicked = 0;
+            oButton.Clicked += (s, e) => iClicked++;
+            ((ButtonRenderer)Platform.CreateRendererWithContext(oButton, oActivity)).Control.PerformClick();
+            Assert.Equal(1, iClicked);
+
+            var oBox = new RoundedBox { CornerRadius = 10, BackgroundColor = Color.Red };
+            oBox.Layout(new Rectangle(0, 0, 100, 40));
+            var oCanvas = new Android.Graphics.Canvas();
+            Platform.CreateRendererWithContext(oBox, oActivity).View.Draw(oCanvas);
+            // 100 units are 262 pixels at density 2.625.
+            Assert.Equal($"RoundRect RectF(0, 0, 262, 105) {26.2f} {26.2f} #FFFF0000", oCanvas.Drawn.Single());
+        }
+
+        [Fact]
+        public void LongPressedEffectRunsItsCommands()
+        {
+            using var oApp = new TestApp();
+            var oBox = new RoundedBox();
+            string sRan = "";
+            oBox.SetValue(Effects.LongPressedEffect.CommandProperty, new Command<string>(s => sRan += "lang " + s + ";"));
+            oBox.SetValue(Effects.LongPressedEffect.CommandParameterProperty, "A");
+            oBox.SetValue(Effects.LongPressedEffect.TapCommandProperty, new Command<string>(s => sRan += "kurz " + s + ";"));
+            oBox.SetValue(Effects.LongPressedEffect.TapCommandParameterProperty, "B");
+            oBox.Effects.Add(new Effects.LongPressedEffect());
+            var oView = Platform.CreateRendererWithContext(oBox, (Context)oApp.Phone.Activity).View;
+            oView.PerformLongClick();
+            oView.PerformClick();
+            Assert.Equal("lang A;kurz B;", sRan);
+        }
+
+        [Fact]
+        public void ProductLinkYieldsId()
+        {
+            using var oApp = new TestApp();
+            var oActivity = new ProductActivity { Intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("example://products?id=4711")) };
+            oActivity.Intent.PutExtra("al_applink_data", "{\"target_url\":\"example://products?id=4711\"}");
+            typeof(ProductActivity).GetMethod("OnCreate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(oActivity, new object[] { null });
+            Assert.Equal("4711", new Rivets.AppLinkUrl(oActivity.Intent.Data.ToString(), oActivity.Intent.GetStringExtra("al_applink_data")).InputQueryParameters["id"]);
+        }
+
+        [Fact]
+        public void LocationGrantReachesCoursesPage()
+        {
+            using var oApp = new TestApp();
+            oApp.Menu("Kurse");
+            Assert.DoesNotContain(" km", oApp.Screen);
+            Environment.SetEnvironmentVariable("DEVICE_POSITION", "48.2,16.37");
+            var oActivity = (MainActivity)oApp.Phone.Activity;
+            string[] aLocation = { Android.Manifest.Permission.AccessCoarseLocation, Android.Manifest.Permission.AccessFineLocation };
+            // A denied permission stops there; the grant makes the page draw the distances.
+            HeadlessPlatform.Post(() => oActivity.OnRequestPermissionsResult(1, aLocation, new[] { Permission.Granted, Permission.Denied }));
+            oApp.Do("");
+            Assert.DoesNotContain(" km", oApp.Screen);
+            HeadlessPlatform.Post(() => oActivity.OnRequestPermissionsResult(1, aLocation, new[] { Permission.Granted, Permission.Granted }));
+            oApp.Do("");
+            Assert.Contains(" km", oApp.Screen);
+        }
+    }
+}
