@@ -95,9 +95,22 @@ namespace DemoProject
         public string SicherungEx => Sicherung.ToString("dd.MM.yyyy HH:mm");
 
         /// <summary>
-        /// Asks the server for the member's status and copies it into the profile. A list whose
-        /// stand on the server is newer than the stored one gets an empty stand, so it is loaded
-        /// again. False when not logged in or on any failure.
+        /// Copies the server's profile into this one. A list whose stand on the server is newer
+        /// than the stored one gets an empty stand, so it is loaded again.
+        /// </summary>
+        public void SetStatus(string sProfil)
+        {
+            DateTime[] aStand = { Aktuell, Rezept, Video, Kurs };
+            JsonConvert.PopulateObject(sProfil, this);
+            Aktuell = Aktuell > aStand[0] ? DateTime.MinValue : aStand[0];
+            Rezept = Rezept > aStand[1] ? DateTime.MinValue : aStand[1];
+            Video = Video > aStand[2] ? DateTime.MinValue : aStand[2];
+            Kurs = Kurs > aStand[3] ? DateTime.MinValue : aStand[3];
+        }
+
+        /// <summary>
+        /// Asks the server for the member's status and copies it into the profile (SetStatus).
+        /// False when not logged in or on any failure.
         /// </summary>
         public async Task<bool> CheckStatus(Element oPage, string sAktion = "")
         {
@@ -112,12 +125,7 @@ namespace DemoProject
                 {
                     return false;
                 }
-                DateTime[] aStand = { Aktuell, Rezept, Video, Kurs };
-                JsonConvert.PopulateObject(ThisApp.CurrentApp.GetResult(sResult, 1), this);
-                Aktuell = Aktuell > aStand[0] ? DateTime.MinValue : aStand[0];
-                Rezept = Rezept > aStand[1] ? DateTime.MinValue : aStand[1];
-                Video = Video > aStand[2] ? DateTime.MinValue : aStand[2];
-                Kurs = Kurs > aStand[3] ? DateTime.MinValue : aStand[3];
+                SetStatus(ThisApp.CurrentApp.GetResult(sResult, 1));
                 Abgleich = DateTime.Now;
                 ThisApp.CurrentApp.Database.Update(this);
                 return true;

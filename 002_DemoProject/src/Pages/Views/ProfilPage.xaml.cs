@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
-using Newtonsoft.Json;
 using Xamarin.Forms;
 using DemoProject.Controls;
 using Rg.Plugins.Popup.Extensions;
@@ -265,17 +264,10 @@ namespace DemoProject.Pages.Views
 				}
 				else if (ThisApp.CurrentApp.IsResult(sResult, "LOGIN_SUCCESS"))
 				{
-					// The answer is ["LOGIN_SUCCESS", nummer, geheimnis, retro, {profil}]. The profile
-					// fields are copied as the status check copies them: a list whose stand on the
-					// server is newer than the stored one gets an empty stand, so it is loaded again.
-					// LogIn then stores the profile with the credentials.
+					// The answer is ["LOGIN_SUCCESS", nummer, geheimnis, retro, {profil}]; LogIn then
+					// stores the profile with the credentials.
 					ProfilClass oProfil = ThisApp.CurrentApp.Profil;
-					DateTime[] aStand = { oProfil.Aktuell, oProfil.Rezept, oProfil.Video, oProfil.Kurs };
-					JsonConvert.PopulateObject(ThisApp.CurrentApp.GetResult(sResult, 4), oProfil);
-					oProfil.Aktuell = oProfil.Aktuell > aStand[0] ? DateTime.MinValue : aStand[0];
-					oProfil.Rezept = oProfil.Rezept > aStand[1] ? DateTime.MinValue : aStand[1];
-					oProfil.Video = oProfil.Video > aStand[2] ? DateTime.MinValue : aStand[2];
-					oProfil.Kurs = oProfil.Kurs > aStand[3] ? DateTime.MinValue : aStand[3];
+					oProfil.SetStatus(ThisApp.CurrentApp.GetResult(sResult, 4));
 					ThisApp.CurrentApp.LogIn(xEmail.Text, ThisApp.CurrentApp.GetResult(sResult, 1), ThisApp.CurrentApp.GetResult(sResult, 2), ThisApp.CurrentApp.GetResult(sResult, 3) == "1");
 					xName.Text = oProfil.Name;
 					xGeburt.Text = oProfil.Geburt;
