@@ -9,8 +9,8 @@ namespace DemoProject.Pages.Views
     public partial class AktuellPage : ContentView
     {
         /// <summary>
-        /// Guards GetData against overlapping loads; cleared only by DrawData, so if a load never
-        /// reaches DrawData, later refreshes do nothing.
+        /// Guards GetData against overlapping loads; cleared only by DrawData, which ThisApp.GetData
+        /// runs after each load.
         /// </summary>
         bool mRefreshing;
 

@@ -12,7 +12,7 @@ namespace DemoProject.Pages.Views
     {
         /// <summary>
         /// Set by GetData and cleared only by DrawData, so while a load is pending further refresh
-        /// requests are ignored; if DrawData never runs, later refreshes stay blocked.
+        /// requests are ignored; ThisApp.GetData runs DrawData after each load.
         /// </summary>
         private bool mRefreshing = false;
         private string mNummer = null;
