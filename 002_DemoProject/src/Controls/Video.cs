@@ -70,12 +70,24 @@ namespace DemoProject.Controls
         /// </summary>
         public Task Start()
         {
-            return Device.InvokeOnMainThreadAsync(() => IsPlaying = Source != null);
+            return OnMainThread(() => IsPlaying = Source != null);
         }
 
         public Task Stop()
         {
-            return Device.InvokeOnMainThreadAsync(() => IsPlaying = false);
+            return OnMainThread(() => IsPlaying = false);
+        }
+
+        /// <summary>
+        /// On the main thread a call takes effect at once, as a player's does, so that a source
+        /// set right after Stop() plays.
+        /// </summary>
+        static Task OnMainThread(System.Action oAction)
+        {
+            if (Device.IsInvokeRequired)
+                return Device.InvokeOnMainThreadAsync(oAction);
+            oAction();
+            return Task.CompletedTask;
         }
     }
 }

@@ -29,6 +29,9 @@ namespace Headless
         // Timer.ActiveCount of the runtime (not in netstandard2.0): timers started in the process, Task.Delay among them.
         static readonly PropertyInfo mActiveTimers = typeof(Timer).GetProperty("ActiveCount");
         static long ActiveTimers => (long?)mActiveTimers?.GetValue(null) ?? 0;
+        // ThreadPool.PendingWorkItemCount of the runtime: work queued for the pool and not yet begun.
+        static readonly PropertyInfo mPendingWork = typeof(ThreadPool).GetProperty("PendingWorkItemCount");
+        static long PendingWork => (long?)mPendingWork?.GetValue(null) ?? 0;
         static int mMainThread;
         static int mOperations;
 
@@ -144,20 +147,31 @@ namespace Headless
         }
 
         /// <summary>
-        /// Runs the queue until the app waits: nothing ran for quietMs (1.2 s if a timer was started meanwhile, e.g. a
+        /// Runs the queue until the app waits: nothing ran and the process was (nearly) idle for quietMs (1.2 s if a timer was started meanwhile, e.g. a
         /// Task.Delay whose work comes back later) and no async handler is still going, or the app waits for the user
         /// (an alert, or the same popup on top for a second); never while a request of HttpClient is under way. At most timeoutMs; false if that ran out.
         /// </summary>
         public static bool RunUntilIdle(int timeoutMs = 10000, int quietMs = 50)
         {
             var oWatch = Stopwatch.StartNew();
-            long lQuiet = 0, lPopupSince = 0, lTimers = ActiveTimers;
+            long lQuiet = 0, lPopupSince = 0, lTimers = ActiveTimers, lSample = 0;
             object oPopup = null;
+            var oProcess = Process.GetCurrentProcess();
+            TimeSpan tCpu = oProcess.TotalProcessorTime;
             while (oWatch.ElapsedMilliseconds < timeoutMs)
             {
-                if (RunPending())
+                if (RunPending() || PendingWork > 0)
                     lQuiet = oWatch.ElapsedMilliseconds;
                 long lNow = oWatch.ElapsedMilliseconds;
+                // Work off the main thread (a Task.Run, a continuation on its way back) keeps the process busy.
+                if (lNow - lSample >= 50)
+                {
+                    oProcess.Refresh();
+                    if ((oProcess.TotalProcessorTime - tCpu).TotalMilliseconds > (lNow - lSample) / 4.0)
+                        lQuiet = lNow;
+                    tCpu = oProcess.TotalProcessorTime;
+                    lSample = lNow;
+                }
                 var oTop = PopupNavigation.Instance.PopupStack.LastOrDefault();
                 if (oTop != oPopup)
                 {
