@@ -27,7 +27,7 @@ namespace DemoProject.Tests
             Assert.Equal(new[] { Hafer, Linsen, Pute, Topfen }, Shown(oApp));
             oApp.Tap("\\uf05a");
             Assert.Contains("Suche: nur Rezepte", oApp.Screen);
-            oApp.Tap("<OK>");
+            oApp.Tap("Suche: nur Rezepte");
             Assert.DoesNotContain("-- Popup --", oApp.Screen);
 
             oApp.Tap("image vegan");

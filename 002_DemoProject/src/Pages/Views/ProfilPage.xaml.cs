@@ -184,6 +184,23 @@ namespace DemoProject.Pages.Views
 			}
 		}
 
+		/// <summary>
+		/// On a connection error a second, unrelated site is fetched to tell a missing internet
+		/// connection apart from an unreachable server.
+		/// </summary>
+		async Task ShowConnectionError(string sTitle)
+		{
+			String sResult = await ThisApp.CurrentApp.GetURLResponse("http://www.orf.at");
+			if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
+			{
+				await ThisApp.DisplayAlert(sTitle, "Verbindung zum Internet kann nicht hergestellt werden. Bitte überprüfe die Einstellungen.", "OK");
+			}
+			else
+			{
+				await ThisApp.DisplayAlert(sTitle, "Verbindung zum Server kann nicht hergestellt werden", "OK");
+			}
+		}
+
 		async void OnPasswortClicked(Object sender, EventArgs args)
 		{
 			if (xEmail.IsEmpty())
@@ -199,19 +216,9 @@ namespace DemoProject.Pages.Views
 						"email", xEmail.Text
 					)
 				);
-				// On a connection error a second, unrelated site is fetched to tell a missing
-				// internet connection apart from an unreachable server.
 				if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
 				{
-					sResult = await ThisApp.CurrentApp.GetURLResponse("http://www.orf.at");
-					if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
-					{
-						await ThisApp.DisplayAlert("Anmeldung fehlgeschlagen", "Verbindung zum Internet kann nicht hergestellt werden. Bitte überprüfe die Einstellungen.", "OK");
-					}
-					else
-					{
-						await ThisApp.DisplayAlert("Anmeldung fehlgeschlagen", "Verbindung zum Server kann nicht hergestellt werden", "OK");
-					}
+					await ShowConnectionError("Anmeldung fehlgeschlagen");
 					xPassword.Focus();
 				}
 				else if (ThisApp.CurrentApp.IsResult(sResult, "PASSWORD_SUCCESS", "PASSWORD_CREDENTIALS"))
@@ -247,19 +254,9 @@ namespace DemoProject.Pages.Views
 						"passwort", xPassword.Text
 					)
 				);
-				// Same probe as in the password reset, to pick between the internet and server
-				// messages.
 				if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
 				{
-					sResult = await ThisApp.CurrentApp.GetURLResponse("http://www.orf.at");
-					if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
-					{
-						await ThisApp.DisplayAlert("Anmeldung fehlgeschlagen", "Verbindung zum Internet kann nicht hergestellt werden. Bitte überprüfe die Einstellungen.", "OK");
-					}
-					else
-					{
-						await ThisApp.DisplayAlert("Anmeldung fehlgeschlagen", "Verbindung zum Server kann nicht hergestellt werden", "OK");
-					}
+					await ShowConnectionError("Anmeldung fehlgeschlagen");
 					xPassword.Focus();
 				}
 				else if (ThisApp.CurrentApp.IsResult(sResult, "LOGIN_SUCCESS"))
@@ -327,19 +324,9 @@ namespace DemoProject.Pages.Views
 					this,
 					ThisApp.CurrentApp.BuildPost()
 			);
-			// Same probe as in the password reset, to pick between the internet and server
-			// messages.
 			if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
 			{
-				sResult = await ThisApp.CurrentApp.GetURLResponse("http://www.orf.at");
-				if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
-				{
-					await ThisApp.DisplayAlert("Abmeldung fehlgeschlagen", "Verbindung zum Internet kann nicht hergestellt werden. Bitte überprüfe die Einstellungen.", "OK");
-				}
-				else
-				{
-					await ThisApp.DisplayAlert("Abmeldung fehlgeschlagen", "Verbindung zum Server kann nicht hergestellt werden", "OK");
-				}
+				await ShowConnectionError("Abmeldung fehlgeschlagen");
 			}
 			else if (ThisApp.CurrentApp.IsResult(sResult, "LOGOUT_SUCCESS", "LOGOUT_DUPLICATE", "LOGOUT_CREDENTIALS"))
 			{

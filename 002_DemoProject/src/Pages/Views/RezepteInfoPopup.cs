@@ -1,37 +1,18 @@
-using Rg.Plugins.Popup.Pages;
-using Xamarin.Forms;
-
 namespace DemoProject.Pages.Views
 {
     /// <summary>
-    /// Explains the filter bar of RezeptePage.
+    /// Explains the filter bar of RezeptePage. A tap on the text closes it.
     /// </summary>
-    public class RezepteInfoPopup : PopupPage
+    public class RezepteInfoPopup : TextPopup
     {
-        public RezepteInfoPopup()
+        public RezepteInfoPopup() : base("Filter\n\n"
+            + "Mahlzeit: nur Rezepte für Frühstück, Mittagessen, Abendessen, Desserts oder Snacks.\n\n"
+            + "SP: nur Rezepte mit höchstens so vielen SmartPoints.\n\n"
+            + "Lesezeichen: nur deine Favoriten. Ein Rezept merkst du dir mit dem Lesezeichen am Rezept.\n\n"
+            + "Vegetarisch, vegan, glutenfrei, laktosefrei, nussfrei: nur Rezepte, die das sind. Mehrere Symbole gelten zusammen.\n\n"
+            + "Suche: nur Rezepte, deren Name den Text enthält.\n\n"
+            + "x: alle Filter zurücksetzen.")
         {
-            var oStack = new StackLayout { Padding = 20, BackgroundColor = Color.White };
-            oStack.Children.Add(new Label { Text = "Filter", Style = (Style)Application.Current.Resources["LabelLargeStyle"], HorizontalOptions = LayoutOptions.Center });
-
-            string[] aTexte =
-            {
-                "Mahlzeit: nur Rezepte für Frühstück, Mittagessen, Abendessen, Desserts oder Snacks.",
-                "SP: nur Rezepte mit höchstens so vielen SmartPoints.",
-                "Lesezeichen: nur deine Favoriten. Ein Rezept merkst du dir mit dem Lesezeichen am Rezept.",
-                "Vegetarisch, vegan, glutenfrei, laktosefrei, nussfrei: nur Rezepte, die das sind. Mehrere Symbole gelten zusammen.",
-                "Suche: nur Rezepte, deren Name den Text enthält.",
-                "x: alle Filter zurücksetzen."
-            };
-            foreach (string sText in aTexte)
-            {
-                oStack.Children.Add(new Label { Text = sText, Style = (Style)Application.Current.Resources["LabelMediumStyle"] });
-            }
-
-            var oButton = new Button { Text = "OK", Style = (Style)Application.Current.Resources["ButtonStyle"] };
-            oButton.Clicked += async (sender, args) => await ThisApp.CurrentApp.Navigation.PopPopup();
-            oStack.Children.Add(oButton);
-
-            Content = new Frame { Content = oStack, Margin = 20, Padding = 0, CornerRadius = 5, VerticalOptions = LayoutOptions.Center };
         }
     }
 }
