@@ -544,6 +544,9 @@ namespace DemoProject {
                                     Database.InsertOrReplace(oApiCache2);
                                     oBuild?.Invoke("");
                                 }
+                                if (oDraw != null && oApiCache == null) {
+                                    oDraw.Execute(null);
+                                }
                                 // Datum der letzten Datenaktualisierung speichern
                                 if (typeof(ProfilClass).GetProperty(sAttribute)?.PropertyType == typeof(DateTime)) {
                                     Utils.SetAttributeValue(mProfil, sAttribute, DateTime.Now);

@@ -29,7 +29,6 @@ namespace Android.Views
         public View RootView => this;
         public Java.Lang.Object Tag { get; set; }
         public bool LongClickable { get; set; }
-        public float Elevation { get; set; }
         public Graphics.Drawables.Drawable Background { get; set; }
         public Animation.StateListAnimator StateListAnimator { get; set; }
         public bool WillNotDraw { get; private set; }

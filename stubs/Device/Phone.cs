@@ -90,7 +90,7 @@ namespace Headless
 
         /// <summary>
         /// Commands: tap n, type n text, pick n index, menu, back, refresh (pulls the shown list down), swipe (the shown carousel to its next item), an alert's button (text or number), quit;
-        /// an empty command only waits. Afterwards the queue runs until the app waits.
+        /// an empty command only waits. Afterwards the queue runs until the app waits and the screen stays the same.
         /// </summary>
         public void Do(string command)
         {
@@ -143,6 +143,14 @@ namespace Headless
             if (oAction != null)
                 HeadlessPlatform.Post(oAction);
             RunUntilIdle();
+            // A person's next command comes later: the device waits until the screen stays the same.
+            for (int i = 0; i < 10; i++)
+            {
+                string sScreen = Screen();
+                RunUntilIdle();
+                if (Screen() == sScreen)
+                    break;
+            }
             // An activity that finished (the back key on the first page) ends the app, as on Android.
             if ((mActivity as Android.App.Activity)?.IsFinishing == true && !Stopped)
             {
@@ -228,15 +236,12 @@ namespace Headless
         {
             if (page == null)
                 return null;
-            if (page.Navigation.ModalStack.Count > 0 && page == Application.Current?.MainPage)
-                page = page.Navigation.ModalStack.Last();
             if (!string.IsNullOrEmpty(page.Title))
                 title = page.Title;
             switch (page)
             {
                 case FlyoutPage oFlyout: return Shown(oFlyout.IsPresented ? oFlyout.Flyout : oFlyout.Detail, ref title);
                 case NavigationPage oNavigation: return Shown(oNavigation.CurrentPage, ref title);
-                case TabbedPage oTabbed: return Shown(oTabbed.CurrentPage, ref title);
                 default: return page;
             }
         }
@@ -247,7 +252,6 @@ namespace Headless
             {
                 case FlyoutPage oFlyout: return oFlyout;
                 case NavigationPage oNavigation: return Flyout(oNavigation.CurrentPage);
-                case TabbedPage oTabbed: return Flyout(oTabbed.CurrentPage);
                 default: return null;
             }
         }
@@ -305,12 +309,6 @@ namespace Headless
                 case DatePicker oDate:
                     lines.Add(Number(new Item { Type = s => oDate.Date = DateTime.Parse(s) }) + Name(oDate) + ": " + oDate.Date.ToString("d"));
                     return;
-                case Switch oSwitch:
-                    lines.Add(Number(new Item { Tap = () => oSwitch.IsToggled = !oSwitch.IsToggled }) + Name(oSwitch) + ": " + (oSwitch.IsToggled ? "on" : "off"));
-                    return;
-                case CheckBox oCheck:
-                    lines.Add(Number(new Item { Tap = () => oCheck.IsChecked = !oCheck.IsChecked }) + Name(oCheck) + ": " + (oCheck.IsChecked ? "[x]" : "[ ]"));
-                    return;
                 case Label oLabel:
                     string sLabel = Text(oLabel.FormattedText?.ToString() ?? oLabel.Text);
                     if (oTap != null)
@@ -326,15 +324,12 @@ namespace Headless
                         mPull = oList;
                     if (oList.IsRefreshing)
                         lines.Add("(refreshing)");
-                    if (oList.Header is Element oHeader)
-                        Walk(oHeader, lines);
                     var vCells = ((ITemplatedItemsView<Cell>)oList).TemplatedItems;
                     for (int i = 0; i < vCells.Count; i++)
                     {
                         int iRow = i;
                         Cell oCell = vCells[i];
-                        Row(oCell is ViewCell oViewCell ? oViewCell.View : null, oCell is TextCell oTextCell ? oTextCell.Text + " " + oTextCell.Detail : null,
-                            () => oList.NotifyRowTapped(iRow, oCell), lines);
+                        Row(oCell is ViewCell oViewCell ? oViewCell.View : null, null, () => oList.NotifyRowTapped(iRow, oCell), lines);
                     }
                     if (oList.Footer is Element oFooter)
                         Walk(oFooter, lines);
@@ -351,8 +346,7 @@ namespace Headless
                         View oContent = null;
                         if (vOld?.TryGetValue(oItem, out oContent) != true)
                         {
-                            var oTemplate = oItems.ItemTemplate is DataTemplateSelector oSelector ? oSelector.SelectTemplate(oItem, oItems) : oItems.ItemTemplate;
-                            oContent = oTemplate?.CreateContent() as View;
+                            oContent = oItems.ItemTemplate?.CreateContent() as View;
                             if (oContent != null)
                             {
                                 oContent.BindingContext = oItem;
@@ -367,12 +361,6 @@ namespace Headless
                     return;
             }
             var vChildren = ((IElementController)element).LogicalChildren.ToList();
-            if (element is Layout && BindableLayout.GetItemsSource(element) != null)
-            {
-                foreach (var oChild in vChildren)
-                    Row(oChild as View, null, null, lines);
-                return;
-            }
             if (oTap != null)
             {
                 Row(element as View, null, oTap, lines, true);

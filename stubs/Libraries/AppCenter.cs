@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.AppCenter, .Analytics and .Crashes (not served here). Not the real
-// library: Start records, TrackEvent prints a line, and there was no crash in the last session.
+// library: Start does nothing, TrackEvent prints a line, and there was no crash in the last session.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,14 +9,7 @@ namespace Microsoft.AppCenter
 {
     public static class AppCenter
     {
-        public static bool Configured { get; private set; }
-        public static Type[] Services { get; private set; } = new Type[0];
-
-        public static void Start(string appSecret, params Type[] services)
-        {
-            Configured = true;
-            Services = services;
-        }
+        public static void Start(string appSecret, params Type[] services) { }
     }
 }
 

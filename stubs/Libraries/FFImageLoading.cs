@@ -31,12 +31,7 @@ namespace FFImageLoading.Work
 
 namespace FFImageLoading
 {
-    public class FileWriteInfo
-    {
-        public FileWriteInfo(string filePath, string sourcePath) { FilePath = filePath; SourcePath = sourcePath; }
-        public string FilePath { get; }
-        public string SourcePath { get; }
-    }
+    public class FileWriteInfo { }
 
     public class ImageService
     {
@@ -64,9 +59,8 @@ namespace FFImageLoading
         {
             lock (mMemory) mMemory[key] = bytes;
             Directory.CreateDirectory(mFolder);
-            string sPath = DiskPath(key);
-            File.WriteAllBytes(sPath, bytes);
-            return new FileWriteInfo(sPath, key);
+            File.WriteAllBytes(DiskPath(key), bytes);
+            return new FileWriteInfo();
         }
 
         public Task InvalidateCacheEntryAsync(string key, CacheType cacheType, bool removeSimilar = false)
@@ -147,11 +141,6 @@ namespace FFImageLoading.Forms
 
         byte[] mBytes;
         int mLoad;
-
-        public static Task InvalidateCache(string key, CacheType cacheType, bool removeSimilar = false)
-        {
-            return ImageService.Instance.InvalidateCacheEntryAsync(key, cacheType, removeSimilar);
-        }
 
         // The loaded picture's bytes as fetched (no re-encoding); null until one has loaded.
         public Task<byte[]> GetImageAsPngAsync(int desiredWidth = 0, int desiredHeight = 0)

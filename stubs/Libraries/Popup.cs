@@ -14,20 +14,6 @@ namespace Rg.Plugins.Popup
     public static class Popup
     {
         public static void Init(object context) { }
-
-        // The Android back key: the top popup may keep it (OnBackButtonPressed true), else it is popped.
-        public static bool SendBackPressed(Action backPressedHandler = null)
-        {
-            var vStack = PopupNavigation.Instance.PopupStack;
-            if (vStack.Count > 0)
-            {
-                if (!vStack[vStack.Count - 1].SendBackButtonPressed())
-                    PopupNavigation.Instance.PopAsync();
-                return true;
-            }
-            backPressedHandler?.Invoke();
-            return false;
-        }
     }
 }
 
@@ -36,15 +22,6 @@ namespace Rg.Plugins.Popup.Pages
     public class PopupPage : ContentPage
     {
         public bool CloseWhenBackgroundIsClicked { get; set; } = true;
-
-        protected virtual bool OnBackgroundClicked() { return CloseWhenBackgroundIsClicked; }
-
-        // A tap beside the popup's content.
-        public void SendBackgroundClick()
-        {
-            if (OnBackgroundClicked())
-                PopupNavigation.Instance.RemovePageAsync(this);
-        }
     }
 }
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using DemoProject.Pages.Views;
 using Headless;
 using Xunit;
 
@@ -8,15 +7,12 @@ namespace DemoProject.Tests
 {
     public class AktuellTests
     {
-        // Points by the member's programme: Anna follows G. The start page's figure opens the membership tab.
+        // Points by the member's programme: Anna follows G.
         [Fact]
         public void ListShowsTheFetchedOffersAndTheirPictures()
         {
             using var oApp = new TestApp();
-            oApp.Tap("image StartZalneRia");
-            oApp.Type("Email", "anna.berger@example.at");
-            oApp.Type("Passwort", "Apfel2024");
-            oApp.Tap("<Anmelden>");
+            oApp.Login();
             oApp.Menu("Aktuell");
             Assert.Contains("-20 % | Adventaktion im Gruppentreffen | Im Dezember bekommst du", oApp.Screen);
             Assert.Contains("2 für 1 | Vollkorn-Knäckebrot | Knuspriges Knäckebrot aus Roggenvollkorn, ideal für das Frühstück. In allen teilnehmenden Filialen. | pro Scheibe | 2,0 Punkte", oApp.Screen);
@@ -42,13 +38,13 @@ namespace DemoProject.Tests
             Assert.DoesNotContain("(refreshing)", oApp.Screen);
         }
 
+        // A tap on an offer opens its detail; previous and next step through the stored offers and stop at the ends.
         [Fact]
         public void DetailPagesForwardAndBack()
         {
             using var oApp = new TestApp();
             oApp.Menu("Aktuell");
-            HeadlessPlatform.OnMain(() => oApp.App.Navigation.Push(new AktuellDetailPage(oApp.App.Database.Aktuelles[0]), false));
-            oApp.Do("");
+            oApp.Tap("-20 %");
             Assert.Contains("-20 %", oApp.Screen);
             oApp.Do("tap " + oApp.Find("^<$"));
             Assert.Contains("-20 %", oApp.Screen);
@@ -59,6 +55,9 @@ namespace DemoProject.Tests
             Assert.Contains("Griechisches Joghurt", oApp.Screen);
             oApp.Do("tap " + oApp.Find("^<$"));
             Assert.Contains("Vollkorn-Knäckebrot", oApp.Screen);
+            oApp.Tap("image http");
+            Assert.Matches(@"^== Aktuell ==\r?\n\[1\] <☰>\r?\n\[2\] image http\S+/media/aktuell.png$", oApp.Screen);
+            oApp.Do("back");
             oApp.Do("back");
             Assert.Contains("Mehr Aktuelles für", oApp.Screen);
         }

@@ -9,15 +9,6 @@ namespace DemoProject.Tests
     public class DataTests
     {
         [Fact]
-        public void FirstStartMakesNewDatabase()
-        {
-            using var oApp = new TestApp();
-            Assert.True(File.Exists(Path.Combine(oApp.Home, "Documents", "app.db")));
-            Assert.Contains("image StartZalneRia", oApp.Screen);
-            Assert.Equal("B", oApp.App.Database.SelectRows<ProfilClass>().Single().Farbe);
-        }
-
-        [Fact]
         public void OldDatabaseIsRepairedOnStart()
         {
             using var oApp = new TestApp(bStart: false);

@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using DemoProject.Pages.Views;
-using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
 
@@ -10,12 +8,14 @@ namespace DemoProject.Tests
 {
     public class FragebogenKurseTests
     {
-        // A paying member without a questionnaire is led to it after login; the answers' programme (two of three name L) is kept.
+        // A paying member without a questionnaire is led to it after login; the answers' programme (two of three name L) is kept
+        // and shown on the start page beneath.
         [Fact]
         public void QuestionnaireSetsTheProgramme()
         {
-            using var oApp = new TestApp(TestApp.Paying);
-            oApp.Login();
+            using var oApp = new TestApp();
+            oApp.User("Zahlung", DateTime.Today.ToString("yyyy-MM-01 00:00:00"));
+            oApp.Login(true);
             Assert.StartsWith("== Fragebogen ==", oApp.Screen);
             oApp.Do("pick " + oApp.Find("Bitte wählen") + " 2");
             oApp.Do("pick " + (oApp.Find("Bitte wählen") + 1) + " 2");
@@ -23,11 +23,11 @@ namespace DemoProject.Tests
             oApp.Tap("<Absenden>");
             Assert.StartsWith("== Profil ==", oApp.Screen);
             Assert.Equal((Color)oApp.App.Resources["LilaColor"], ((ProfilPage)oApp.App.Navigation.Active()).FarbeEx);
-            Assert.Equal("L", (string)Anna(oApp)["Farbe"]);
+            Assert.Equal("L", (string)oApp.User()["Farbe"]);
 
             oApp.Tap("<Aktualisieren>");
             Assert.Equal("L", oApp.App.Database.SelectRows<ProfilClass>().Single().Farbe);
-            oApp.Menu("Start");
+            oApp.Do("back");
             Assert.Contains("Mein Programm", oApp.Screen);
             Assert.Equal("L", ((StartPage)oApp.App.Navigation.Active()).Farbe);
         }
@@ -45,7 +45,7 @@ namespace DemoProject.Tests
             Assert.Contains("-- Fragebogen --\nBitte beantworte alle Fragen", oApp.Screen.Replace("\r", ""));
             oApp.Do("OK");
             Assert.StartsWith("== Fragebogen ==", oApp.Screen);
-            Assert.Null((string)Anna(oApp)["Antworten"]);
+            Assert.Null((string)oApp.User()["Antworten"]);
             Assert.Equal("G", oApp.App.Profil.Farbe);
         }
 
@@ -66,11 +66,6 @@ namespace DemoProject.Tests
             Assert.StartsWith("== Kursorte ==", oApp.Screen);
             Assert.Equal(3, oApp.Screen.Split('\n').Count(s => s.StartsWith("pin ")));
             Assert.Contains("pin Morgengruppe Graz-Zentrum | Herrengasse 12, 8010 Graz", oApp.Screen);
-        }
-
-        static JObject Anna(TestApp oApp)
-        {
-            return JArray.Parse(File.ReadAllText(Path.Combine(oApp.Data, "users.json"))).Cast<JObject>().Single(o => (string)o["Email"] == "anna.berger@example.at");
         }
     }
 }

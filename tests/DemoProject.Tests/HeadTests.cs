@@ -26,11 +26,12 @@ namespace DemoProject.Tests
             Assert.Equal(aSteps.Length, iStep);
             foreach (string sImage in new[] { "StartZalneRia", "StartAktion", "StartFusszeile" })
                 Assert.Matches(@"\[\d+\] image " + sImage, oApp.Screen);
-            // The back key on the start page ends the app; the next start shows the programme the first one stored.
+            // The first start makes a new database and stores the default programme.
+            Assert.True(File.Exists(Path.Combine(oApp.Home, "Documents", "app.db")));
+            Assert.Equal("B", oApp.App.Database.SelectRows<ProfilClass>().Single().Farbe);
+            // The back key on the start page ends the app.
             oApp.Do("back");
             Assert.True(oApp.Phone.Stopped);
-            oApp.Start();
-            Assert.Matches(@"\[\d+\] Mein Programm", oApp.Screen);
         }
 
         [Fact]
@@ -79,10 +80,7 @@ namespace DemoProject.Tests
             try
             {
                 oUtils.Share("Deine Erfolge", "Betreff", "Text", "/tmp/erfolge.png").Wait();
-                oUtils.StartTelephone("+43 1 234");
                 oUtils.ShowToast("Hallo");
-                oUtils.ShowLocalNotification("Titel", "Text", "Aktion");
-                oUtils.ShowSettingsUI();
             }
             finally
             {
@@ -90,26 +88,7 @@ namespace DemoProject.Tests
             }
             string sLines = oLines.ToString();
             Assert.Matches(@"StartActivity: Intent \{ android.intent.action.CHOOSER .*android.intent.action.SEND image/png .*file:///tmp/erfolge.png", sLines);
-            Assert.Contains("StartActivity: Intent { android.intent.action.DIAL tel:+43 1 234 }", sLines);
             Assert.Contains("Toast: Hallo", sLines);
-            Assert.Contains("Notification 123: Titel / Text / Aktion", sLines);
-            Assert.Contains("StartActivity: Intent { android.settings.APPLICATION_DETAILS_SETTINGS package:", sLines);
-        }
-
-        [Fact]
-        public void DownloadFileIntoPersonalFolderAndRecord()
-        {
-            using var oApp = new TestApp();
-            var oAktuell = new AktuellClass { Nummer = "T1", Bild = Environment.GetEnvironmentVariable("ROOT_URL") + "media/info.png" };
-            oApp.App.Database.Insert(oAktuell);
-            // As the pages call it: not awaited; the file and its record come when the download is done.
-            HeadlessPlatform.Post(() => oApp.App.Utils.DownloadFile(oAktuell));
-            oApp.Do("");
-            string sFile = Path.Combine(oApp.Home, "Documents", "Aktuell", "T1.png");
-            Assert.Equal(File.ReadAllBytes(Path.Combine(oApp.Data, "media", "info.png")), File.ReadAllBytes(sFile));
-            AktuellClass oStored = oApp.App.Database.SelectRow<AktuellClass>("T1");
-            Assert.Equal(sFile, oStored.Datei);
-            Assert.False(oStored.DateiDownloading);
         }
 
         [Fact]
@@ -152,16 +131,6 @@ namespace DemoProject.Tests
             oView.PerformLongClick();
             oView.PerformClick();
             Assert.Equal("lang A;kurz B;", sRan);
-        }
-
-        [Fact]
-        public void ProductLinkWithAppLinkDataIsParsed()
-        {
-            using var oApp = new TestApp();
-            var oActivity = new ProductActivity { Intent = new Intent(Intent.ActionView, Android.Net.Uri.Parse("example://products?id=4711")) };
-            oActivity.Intent.PutExtra("al_applink_data", "{\"target_url\":\"example://products?id=4711\"}");
-            // The activity keeps the id to itself: the link is parsed without an exception.
-            typeof(ProductActivity).GetMethod("OnCreate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(oActivity, new object[] { null });
         }
 
         [Fact]

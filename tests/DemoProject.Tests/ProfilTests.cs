@@ -5,8 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using DemoProject.Controls;
-using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
 
@@ -47,7 +45,7 @@ namespace DemoProject.Tests
         {
             using var oApp = new TestApp();
             oApp.App.Database.Insert(new ErfolgClass { Datum = DateTime.Today, Gewicht = 79 });
-            oApp.App.Database.Insert(new WocheClass { Datum = DateTime.Today, Kommentar = "gut" });
+            oApp.App.Database.Insert(new WocheClass { Datum = DateTime.Today });
             oApp.Menu("Profil");
             int iEntry = oApp.Find("NumericEntry:");
             oApp.Do("type " + iEntry + " 80");
@@ -124,12 +122,13 @@ namespace DemoProject.Tests
         [Fact]
         public void AktualisierenRefreshesFromTheBackend()
         {
-            using var oApp = new TestApp(TestApp.Paying);
+            using var oApp = new TestApp();
+            oApp.User("Zahlung", DateTime.Today.ToString("yyyy-MM-01 00:00:00"));
             oApp.Login();
             oApp.Do("back");
             Assert.Equal("ProfilAktuell.png", ((FileImageSource)Bild(oApp).Source).File);
-            SetUser(oApp, "Farbe", "L");
-            SetUser(oApp, "Zahlung", "2019-01-01 00:00:00");
+            oApp.User("Farbe", "L");
+            oApp.User("Zahlung", "2019-01-01 00:00:00");
             oApp.Tap("<Aktualisieren>");
             Assert.Equal("ProfilAbgelaufen.png", ((FileImageSource)Bild(oApp).Source).File);
             Assert.Equal("L", oApp.App.Database.SelectRows<ProfilClass>().Single().Farbe);
@@ -145,7 +144,7 @@ namespace DemoProject.Tests
             using (var oClient = new HttpClient())
                 oClient.PostAsync(Environment.GetEnvironmentVariable("ROOT_URL") + "?action=anmelden",
                     new FormUrlEncodedContent(new Dictionary<string, string> { ["email"] = "anna.berger@example.at", ["passwort"] = "Apfel2024" })).Result.EnsureSuccessStatusCode();
-            SetUser(oApp, "Farbe", "L");
+            oApp.User("Farbe", "L");
             oApp.Tap("<Aktualisieren>");
             Assert.Equal("G", oApp.App.Profil.Farbe);
 
@@ -170,7 +169,7 @@ namespace DemoProject.Tests
             Assert.Contains("-- Daten wurden am Server gesichert --", oApp.Screen);
             oApp.Do("OK");
             Assert.True(new FileInfo(Path.Combine(oApp.Data, "sicherung", "10001.zip")).Length > 0);
-            DateTime dSicherung = DateTime.ParseExact((string)User(oApp)["Sicherung"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
+            DateTime dSicherung = DateTime.ParseExact((string)oApp.User()["Sicherung"], "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             Assert.Contains("Letzte Sicherung am: " + dSicherung.ToString("dd.MM.yyyy HH:mm"), oApp.Screen);
         }
 
@@ -184,7 +183,7 @@ namespace DemoProject.Tests
             Assert.True(File.Exists(Path.Combine(oApp.Home, "Documents", "sicherung.zip")));
             oApp.Do("OK");
             Assert.True(File.Exists(Path.Combine(oApp.Data, "sicherung", "10001.zip")));
-            Assert.Equal("", (string)User(oApp)["Geheimnis"]);
+            Assert.Equal("", (string)oApp.User()["Geheimnis"]);
             Assert.False(File.Exists(Path.Combine(oApp.Home, "Documents", "sicherung.zip")));
             Assert.False(oApp.App.IsLoggedIn());
             Assert.Contains("<Anmelden>", oApp.Screen);
@@ -202,25 +201,6 @@ namespace DemoProject.Tests
         static T Find<T>(Element oElement) where T : Element
         {
             return oElement as T ?? ((IElementController)oElement).LogicalChildren.Select(Find<T>).FirstOrDefault(e => e != null);
-        }
-
-        static JObject User(TestApp oApp, string sEmail = "anna.berger@example.at")
-        {
-            return Users(Path.Combine(oApp.Data, "users.json")).Cast<JObject>().Single(o => (string)o["Email"] == sEmail);
-        }
-
-        static JArray Users(string sFile)
-        {
-            return JsonConvert.DeserializeObject<JArray>(File.ReadAllText(sFile), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
-        }
-
-        /// <summary>Changes a field of the user in the backend's data, as happens there between two status checks.</summary>
-        static void SetUser(TestApp oApp, string sField, string sValue)
-        {
-            string sFile = Path.Combine(oApp.Data, "users.json");
-            JArray aUsers = Users(sFile);
-            aUsers.Cast<JObject>().Single(o => (string)o["Email"] == "anna.berger@example.at")[sField] = sValue;
-            File.WriteAllText(sFile, aUsers.ToString());
         }
     }
 }

@@ -43,7 +43,6 @@ namespace DemoProject.Tests
             Assert.Equal(new[] { Hafer, Linsen, Topfen }, Shown(oApp));
             oApp.Tap("\\uf057");
             oApp.Type("Rezept", "creme");
-            oApp.Until(() => Shown(oApp).Length == 1);
             Assert.Equal(new[] { Topfen }, Shown(oApp));
         }
 
@@ -67,7 +66,6 @@ namespace DemoProject.Tests
             using var oApp = new TestApp();
             oApp.Menu("Rezepte");
             oApp.Do("tap " + oApp.Find("image http.*rezept"));
-            oApp.Until(() => oApp.Screen.Contains("image (stream)"));
             Assert.Matches("(?s)image \\(stream\\).*" + Hafer, oApp.Screen);
             var oBild = ((RezepteDetailPage)oApp.App.Navigation.Active()).FindByName<ZoomImage>("xBild");
             HeadlessPlatform.OnMain(() => oBild.Scale = 2);

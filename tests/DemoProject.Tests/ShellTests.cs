@@ -14,6 +14,11 @@ namespace DemoProject.Tests
                 oApp.Menu(sEntry);
                 Assert.StartsWith("== " + (sEntry == "Start" ? " ==" : sEntry), oApp.Screen);
             }
+            // The back key closes the open menu, as the drawer does.
+            oApp.Do("menu");
+            oApp.Do("back");
+            Assert.False(oApp.Phone.Stopped);
+            Assert.Contains("image StartZalneRia", oApp.Screen);
         }
 
         [Fact]
@@ -52,11 +57,8 @@ namespace DemoProject.Tests
 
             // The programme frame shows once a member with a programme has logged in on the membership tab.
             Assert.DoesNotContain("Mein Programm", oApp.Screen);
-            oApp.Tap("image StartZalneRia");
+            oApp.Login(true);
             Assert.StartsWith("== Profil ==", oApp.Screen);
-            oApp.Type("Email", "anna.berger@example.at");
-            oApp.Type("Passwort", "Apfel2024");
-            oApp.Tap("<Anmelden>");
             oApp.Menu("Start");
             oApp.Tap("<Schließen>");
             oApp.Tap("Mein Programm");

@@ -9,7 +9,6 @@ namespace DemoProject.Tests
         static void SmartPoints(TestApp oApp, bool bEingabe = true)
         {
             oApp.Menu("SmartPoints");
-            oApp.Until(() => oApp.Screen.Contains("Eingabe"));
             if (bEingabe)
                 oApp.Tap("Eingabe");
         }
@@ -65,7 +64,6 @@ namespace DemoProject.Tests
             Assert.Matches(@"(?m)\] Apfelkuchen \|.* 8,0\r?$", oApp.Screen);
 
             oApp.Type("Lebensmittel", "voll");
-            oApp.Until(() => oApp.Screen.Contains("+ Vollkornbrot (1 Scheibe)"));
             Assert.Matches(@"(?m)\] \+ Vollkornbrot \(1 Scheibe\) \|.* 3,0\r?$", oApp.Screen);
             oApp.Tap("+ Vollkornbrot");
             Assert.DoesNotContain("+ ", oApp.Screen);

@@ -10,6 +10,8 @@ using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
 using DemoServer;
 using Headless;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -24,13 +26,11 @@ namespace DemoProject.Tests
         public readonly Phone Phone = new Phone();
         readonly Backend mServer;
 
-        /// <summary>prepare may change the backend's data folder (e.g. make a user a paying member) before anything starts.</summary>
-        public TestApp(Action<string> prepare = null, bool bStart = true)
+        public TestApp(bool bStart = true)
         {
             Data = Path.Combine(Home, "server");
             Copy(Path.Combine(Repo, "stubs", "Server", "data"), Data);
             Directory.CreateDirectory(Path.Combine(Home, "Documents"));
-            prepare?.Invoke(Data);
             var oListener = new TcpListener(IPAddress.Loopback, 0);
             oListener.Start();
             int iPort = ((IPEndPoint)oListener.LocalEndpoint).Port;
@@ -58,7 +58,7 @@ namespace DemoProject.Tests
 
         public void Do(string sCommand) => Phone.Do(sCommand);
 
-        /// <summary>Waits (at most 5 s) until the app has done what it does after a delay of its own (the page's tabs, a search pause).</summary>
+        /// <summary>Waits (at most 5 s) until the app has done what a timer of its own checks for (a download).</summary>
         public void Until(Func<bool> bDone)
         {
             for (var oWatch = Stopwatch.StartNew(); !bDone() && oWatch.ElapsedMilliseconds < 5000;)
@@ -85,27 +85,33 @@ namespace DemoProject.Tests
             Tap("<" + sEntry + ">");
         }
 
-        /// <summary>Logs a seeded user in on the profile's membership tab.</summary>
-        public void Login(string sEmail = "anna.berger@example.at", string sPasswort = "Apfel2024")
+        /// <summary>Logs the first seeded user in on the profile's membership tab, opened from the menu or by the start page's figure.</summary>
+        public void Login(bool bFromStartPage = false)
         {
-            Menu("Profil");
-            Tap("Mitgliedschaft");
-            Type("Email", sEmail);
-            Type("Passwort", sPasswort);
+            if (bFromStartPage)
+                Tap("image StartZalneRia");
+            else
+            {
+                Menu("Profil");
+                Tap("Mitgliedschaft");
+            }
+            Type("Email", "anna.berger@example.at");
+            Type("Passwort", "Apfel2024");
             Tap("<Anmelden>");
         }
 
-        /// <summary>Makes the first seeded user of this test's data a paying member (their payment month is this one).</summary>
-        public static void Paying(string sData)
+        /// <summary>The seeded user's record in the backend's data; with a field and a value, changed there first (as the backend's staff would).</summary>
+        public JObject User(string sField = null, string sValue = null)
         {
-            const string sEmail = "anna.berger@example.at";
-            string sFile = Path.Combine(sData, "users.json");
-            string sMonth = DateTime.Today.ToString("yyyy-MM-01 00:00:00");
-            string sUsers = File.ReadAllText(sFile);
-            int iUser = sUsers.IndexOf(sEmail, StringComparison.Ordinal);
-            int iZahlung = sUsers.IndexOf("\"Zahlung\"", iUser, StringComparison.Ordinal);
-            int iValue = sUsers.IndexOf('"', sUsers.IndexOf(':', iZahlung)) + 1;
-            File.WriteAllText(sFile, sUsers.Substring(0, iValue) + sMonth + sUsers.Substring(sUsers.IndexOf('"', iValue)));
+            string sFile = Path.Combine(Data, "users.json");
+            JArray aUsers = JsonConvert.DeserializeObject<JArray>(File.ReadAllText(sFile), new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
+            JObject oUser = aUsers.Cast<JObject>().Single(o => (string)o["Email"] == "anna.berger@example.at");
+            if (sField != null)
+            {
+                oUser[sField] = sValue;
+                File.WriteAllText(sFile, aUsers.ToString());
+            }
+            return oUser;
         }
 
         public void Dispose()

@@ -1,6 +1,8 @@
 namespace DemoProject.Controls
 {
-    // Der Kreis hinter dem Badge, gezeichnet vom ImageCircle-Plugin
+    /// <summary>
+    /// The circle behind the Badge, drawn by the ImageCircle plugin.
+    /// </summary>
     public class CircleImage : ImageCircle.Forms.Plugin.Abstractions.CircleImage
     {
     }

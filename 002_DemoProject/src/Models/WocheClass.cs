@@ -12,7 +12,5 @@ namespace DemoProject
         public int ID { get; set; }
 
         public DateTime Datum { get; set; }
-
-        public string Kommentar { get; set; }
     }
 }

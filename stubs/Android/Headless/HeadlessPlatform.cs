@@ -26,9 +26,6 @@ namespace Headless
         static readonly Stopwatch mClock = Stopwatch.StartNew();
         static readonly AutoResetEvent mSignal = new AutoResetEvent(false);
         static readonly MainContext mContext = new MainContext();
-        // Timer.ActiveCount of the runtime (not in netstandard2.0): timers started in the process, Task.Delay among them.
-        static readonly PropertyInfo mActiveTimers = typeof(Timer).GetProperty("ActiveCount");
-        static long ActiveTimers => (long?)mActiveTimers?.GetValue(null) ?? 0;
         // ThreadPool.PendingWorkItemCount of the runtime: work queued for the pool and not yet begun.
         static readonly PropertyInfo mPendingWork = typeof(ThreadPool).GetProperty("PendingWorkItemCount");
         static long PendingWork => (long?)mPendingWork?.GetValue(null) ?? 0;
@@ -37,8 +34,6 @@ namespace Headless
 
         /// <summary>Alerts (AlertArguments) and action sheets (ActionSheetArguments) waiting for an answer, oldest first.</summary>
         public static readonly List<object> Dialogs = new List<object>();
-        /// <summary>Exceptions thrown by work on the main thread (on a phone the app would close).</summary>
-        public static readonly List<Exception> Errors = new List<Exception>();
         /// <summary>Raised on the main thread after each piece of queued work.</summary>
         public static event Action Ran;
 
@@ -56,7 +51,6 @@ namespace Headless
                 mTimers.Clear();
             }
             Dialogs.Clear();
-            Errors.Clear();
             mOperations = 0;
             mMainThread = Environment.CurrentManagedThreadId;
             SynchronizationContext.SetSynchronizationContext(mContext);
@@ -104,8 +98,10 @@ namespace Headless
         public static void OnMain(Action action)
         {
             var oOld = SynchronizationContext.Current;
+            bool bOld = mAppWork.Value;
             mMainThread = Environment.CurrentManagedThreadId;
             SynchronizationContext.SetSynchronizationContext(mContext);
+            mAppWork.Value = true;
             try
             {
                 action();
@@ -113,8 +109,12 @@ namespace Headless
             finally
             {
                 SynchronizationContext.SetSynchronizationContext(oOld);
+                mAppWork.Value = bOld;
             }
         }
+
+        // Set in the work the main thread runs and carried on into what it starts (a Task.Run, an await), not in the test host's own work.
+        static readonly AsyncLocal<bool> mAppWork = new AsyncLocal<bool>();
 
         // A timer tick that goes on ticking (e.g. a clock) is no work the app is busy with.
         static bool mRepeated;
@@ -135,7 +135,6 @@ namespace Headless
                     }
                     catch (Exception e)
                     {
-                        Errors.Add(e);
                         Console.Error.WriteLine("! " + e);
                     }
                     bRan |= !mRepeated;
@@ -147,14 +146,14 @@ namespace Headless
         }
 
         /// <summary>
-        /// Runs the queue until the app waits: nothing ran and the process was (nearly) idle for quietMs (1.2 s if a timer was started meanwhile, e.g. a
-        /// Task.Delay whose work comes back later) and no async handler is still going, or the app waits for the user
-        /// (an alert, or the same popup on top for a second); never while a request of HttpClient is under way. At most timeoutMs; false if that ran out.
+        /// Runs the queue until the app waits: nothing ran and the process was (nearly) idle for quietMs and no async handler is still going, or the app
+        /// waits for the user (an alert, or the same popup on top for a second); never while a request of HttpClient is under way or a Task.Delay has
+        /// not run out (its work comes back later). At most timeoutMs; false if that ran out.
         /// </summary>
         public static bool RunUntilIdle(int timeoutMs = 10000, int quietMs = 50)
         {
             var oWatch = Stopwatch.StartNew();
-            long lQuiet = 0, lPopupSince = 0, lTimers = ActiveTimers, lSample = 0;
+            long lQuiet = 0, lPopupSince = 0, lSample = 0;
             object oPopup = null;
             var oProcess = Process.GetCurrentProcess();
             TimeSpan tCpu = oProcess.TotalProcessorTime;
@@ -178,24 +177,28 @@ namespace Headless
                     oPopup = oTop;
                     lPopupSince = lNow;
                 }
-                if (lNow - lQuiet >= (ActiveTimers > lTimers ? 1200 : quietMs) && mRequests.Count <= 0 && (mOperations <= 0 || Dialogs.Count > 0 || (oPopup != null && lNow - lPopupSince >= 1000)))
+                if (lNow - lQuiet >= quietMs && mRequests.Count <= 0 && mRequests.Delays.Count <= 0 && (mOperations <= 0 || Dialogs.Count > 0 || (oPopup != null && lNow - lPopupSince >= 1000)))
                     return true;
                 mSignal.WaitOne(5);
             }
             return false;
         }
 
-        // Requests of HttpClient still under way (its own events): the app waits for the network, not for the user.
+        // Requests of HttpClient still under way (its own events), and each Task.Delay of the app's work until it runs out (the
+        // runtime's task events): the app waits for the network or its own pause, not for the user.
         static readonly Requests mRequests = new Requests();
 
         class Requests : System.Diagnostics.Tracing.EventListener
         {
             public int Count;
+            public readonly HashSet<int> Delays = new HashSet<int>();
 
             protected override void OnEventSourceCreated(System.Diagnostics.Tracing.EventSource source)
             {
                 if (source.Name == "System.Net.Http")
                     EnableEvents(source, System.Diagnostics.Tracing.EventLevel.Informational);
+                else if (source.Name == "System.Threading.Tasks.TplEventSource")
+                    EnableEvents(source, System.Diagnostics.Tracing.EventLevel.Informational, (System.Diagnostics.Tracing.EventKeywords)8); // AsyncCausalityOperation
             }
 
             protected override void OnEventWritten(System.Diagnostics.Tracing.EventWrittenEventArgs e)
@@ -204,6 +207,10 @@ namespace Headless
                     Interlocked.Increment(ref Count);
                 else if (e.EventName == "RequestStop")
                     Interlocked.Decrement(ref Count);
+                else if (e.EventName == "TraceOperationBegin" && (string)e.Payload[1] == "Task.Delay" && mAppWork.Value)
+                    lock (Delays) Delays.Add((int)e.Payload[0]);
+                else if (e.EventName == "TraceOperationEnd")
+                    lock (Delays) Delays.Remove((int)e.Payload[0]);
             }
         }
 
@@ -241,6 +248,16 @@ namespace Headless
         {
             if (page == null)
                 return;
+            // As the drawer's renderer does: the back key closes the open menu.
+            if (page is FlyoutPage oFlyout && !page.IsPlatformEnabled)
+                ((IFlyoutPageController)oFlyout).BackButtonPressed += (sender, args) =>
+                {
+                    if (oFlyout.IsPresented)
+                    {
+                        oFlyout.IsPresented = false;
+                        args.Handled = true;
+                    }
+                };
             page.IsPlatformEnabled = true;
             foreach (var oChild in ((IElementController)page).LogicalChildren.OfType<Page>())
                 Enable(oChild);

@@ -4,7 +4,7 @@ using Xamarin.Forms;
 namespace DemoProject.Pages
 {
     /// <summary>
-    /// Asks for one text. OK hands back the text, cancel (or the back key) hands back "", never
+    /// Asks for one text. OK hands back the text, cancel hands back "", never
     /// null, since ThisApp.DisplayInputBox waits until its result is not null; then it closes.
     /// </summary>
     public class InputBoxPopup : PopupPage
@@ -25,12 +25,6 @@ namespace DemoProject.Pages
                 BackgroundColor = Color.White, Padding = 20, Margin = 20, VerticalOptions = LayoutOptions.Center,
                 Children = { new Label() { Text = sTitle }, oEntry, new StackLayout() { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.End, Children = { oCancel, oOK } } }
             };
-        }
-
-        protected override bool OnBackButtonPressed()
-        {
-            Close("");
-            return true;
         }
 
         async void Close(string sResult)

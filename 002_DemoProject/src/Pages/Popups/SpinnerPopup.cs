@@ -4,8 +4,8 @@ using Xamarin.Forms;
 namespace DemoProject.Pages
 {
     /// <summary>
-    /// Shown during a server call. Only Navigation.PopPopup removes it, so neither a tap beside it
-    /// nor the back key may close it (PopPopup would then remove the wrong popup).
+    /// Shown during a server call. Only Navigation.PopPopup removes it, so a tap beside it may not
+    /// close it (PopPopup would then remove the wrong popup).
     /// </summary>
     public class SpinnerPopup : PopupPage
     {
@@ -13,11 +13,6 @@ namespace DemoProject.Pages
         {
             CloseWhenBackgroundIsClicked = false;
             Content = new ActivityIndicator() { IsRunning = true, HorizontalOptions = LayoutOptions.Center, VerticalOptions = LayoutOptions.Center };
-        }
-
-        protected override bool OnBackButtonPressed()
-        {
-            return true;
         }
     }
 }

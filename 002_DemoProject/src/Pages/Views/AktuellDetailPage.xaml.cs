@@ -26,6 +26,7 @@ namespace DemoProject.Pages.Views
 
         void OnBildClicked(object sender, EventArgs args)
         {
+            ThisApp.CurrentApp.Navigation.Push(new AktuellBildPage(mAktuell));
         }
 
         void OnPreviousClicked(object sender, EventArgs args)

@@ -41,6 +41,11 @@ namespace DemoProject.Pages.Views
             GetData(true);
         }
 
+        void OnItemTapped(object sender, ItemTappedEventArgs args)
+        {
+            ThisApp.CurrentApp.Navigation.Push(new AktuellDetailPage((AktuellClass)args.Item), false);
+        }
+
 
 
         /// <summary>

@@ -76,9 +76,9 @@ namespace DemoProject.Pages.Views
             ThisApp.CurrentApp.Profil.Farbe = sFarbe;
             ThisApp.CurrentApp.Database.Update(ThisApp.CurrentApp.Profil);
 
-            // Pop shows the page beneath again without rebuilding it, so its programme is set here.
+            // Pop shows the pages beneath again without rebuilding them, so their programme is set here.
             View oPrevious = ThisApp.CurrentApp.Navigation.GetPreviousPage();
-            if (oPrevious is StartPage oStartPage)
+            if (ThisApp.CurrentApp.Navigation.GetPageByType(typeof(StartPage)) is StartPage oStartPage)
                 oStartPage.Farbe = sFarbe;
             if (oPrevious is ProfilPage oProfilPage)
                 oProfilPage.FarbeEx = ThisApp.CurrentApp.Profil.FarbeEx;

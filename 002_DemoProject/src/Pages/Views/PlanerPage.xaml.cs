@@ -76,17 +76,11 @@ namespace DemoProject.Pages.Views
             xTabsBar.Init2Ex(xCarousel, xEssen, xBewegung, "Essen", "Bewegung", xStackLayout);
 
             ZeigeTag();
-            _ = GetData();
-        }
-
-        private async Task GetData()
-        {
-            await ThisApp.CurrentApp.GetData<LebensmittelClass>(this, ThisApp.CurrentApp.LebensmittelURL, "Lebensmittel");
-            DrawData();
+            ThisApp.CurrentApp.GetData<LebensmittelClass>(this, ThisApp.CurrentApp.LebensmittelURL, "Lebensmittel");
         }
 
         /// <summary>
-        /// Takes the food list for the search from the database.
+        /// GetData calls it after the load: takes the food list for the search from the database.
         /// </summary>
         public void DrawData()
         {

@@ -184,23 +184,6 @@ namespace DemoProject.Pages.Views
 			}
 		}
 
-		/// <summary>
-		/// On a connection error a second, unrelated site is fetched to tell a missing internet
-		/// connection apart from an unreachable server.
-		/// </summary>
-		async Task ShowConnectionError(string sTitle)
-		{
-			String sResult = await ThisApp.CurrentApp.GetURLResponse("http://www.orf.at");
-			if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
-			{
-				await ThisApp.DisplayAlert(sTitle, "Verbindung zum Internet kann nicht hergestellt werden. Bitte überprüfe die Einstellungen.", "OK");
-			}
-			else
-			{
-				await ThisApp.DisplayAlert(sTitle, "Verbindung zum Server kann nicht hergestellt werden", "OK");
-			}
-		}
-
 		async void OnPasswortClicked(Object sender, EventArgs args)
 		{
 			if (xEmail.IsEmpty())
@@ -216,9 +199,19 @@ namespace DemoProject.Pages.Views
 						"email", xEmail.Text
 					)
 				);
+				// On a connection error a second, unrelated site is fetched to tell a missing
+				// internet connection apart from an unreachable server.
 				if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
 				{
-					await ShowConnectionError("Anmeldung fehlgeschlagen");
+					sResult = await ThisApp.CurrentApp.GetURLResponse("http://www.orf.at");
+					if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
+					{
+						await ThisApp.DisplayAlert("Anmeldung fehlgeschlagen", "Verbindung zum Internet kann nicht hergestellt werden. Bitte überprüfe die Einstellungen.", "OK");
+					}
+					else
+					{
+						await ThisApp.DisplayAlert("Anmeldung fehlgeschlagen", "Verbindung zum Server kann nicht hergestellt werden", "OK");
+					}
 					xPassword.Focus();
 				}
 				else if (ThisApp.CurrentApp.IsResult(sResult, "PASSWORD_SUCCESS", "PASSWORD_CREDENTIALS"))
@@ -256,7 +249,15 @@ namespace DemoProject.Pages.Views
 				);
 				if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
 				{
-					await ShowConnectionError("Anmeldung fehlgeschlagen");
+					sResult = await ThisApp.CurrentApp.GetURLResponse("http://www.orf.at");
+					if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
+					{
+						await ThisApp.DisplayAlert("Anmeldung fehlgeschlagen", "Verbindung zum Internet kann nicht hergestellt werden. Bitte überprüfe die Einstellungen.", "OK");
+					}
+					else
+					{
+						await ThisApp.DisplayAlert("Anmeldung fehlgeschlagen", "Verbindung zum Server kann nicht hergestellt werden", "OK");
+					}
 					xPassword.Focus();
 				}
 				else if (ThisApp.CurrentApp.IsResult(sResult, "LOGIN_SUCCESS"))
@@ -324,9 +325,19 @@ namespace DemoProject.Pages.Views
 					this,
 					ThisApp.CurrentApp.BuildPost()
 			);
+			// Same probe as in the password reset, to pick between the internet and server
+			// messages.
 			if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
 			{
-				await ShowConnectionError("Abmeldung fehlgeschlagen");
+				sResult = await ThisApp.CurrentApp.GetURLResponse("http://www.orf.at");
+				if (ThisApp.CurrentApp.IsResult(sResult, "CONNECTION_ERROR"))
+				{
+					await ThisApp.DisplayAlert("Abmeldung fehlgeschlagen", "Verbindung zum Internet kann nicht hergestellt werden. Bitte überprüfe die Einstellungen.", "OK");
+				}
+				else
+				{
+					await ThisApp.DisplayAlert("Abmeldung fehlgeschlagen", "Verbindung zum Server kann nicht hergestellt werden", "OK");
+				}
 			}
 			else if (ThisApp.CurrentApp.IsResult(sResult, "LOGOUT_SUCCESS", "LOGOUT_DUPLICATE", "LOGOUT_CREDENTIALS"))
 			{

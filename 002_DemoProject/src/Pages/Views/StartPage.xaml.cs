@@ -65,22 +65,17 @@ namespace DemoProject.Pages.Views
         {
             ThisApp.CurrentApp.Database.DeleteAll<InfoClass>();
 
-            bool bShown = false;
-            Command oDraw = new Command(async () =>
+            // Stored InfoClass rows are deleted before the fetch, so the popup is shown only after
+            // the download has run.
+            await ThisApp.CurrentApp.GetData<InfoClass>(this, ThisApp.CurrentApp.InfosURL, "Info", null, null, new Command(async () =>
             {
-                bShown = true;
                 await Task.Delay(500); // wichtig wegen multithreading
 
                 Device.BeginInvokeOnMainThread(async () =>
                 {
                     await ThisApp.CurrentApp.Navigation.PushPopup(new InfoPopup());
                 });
-            });
-            // Stored InfoClass rows are deleted before the fetch, so the popup is shown only after
-            // the download has run. GetData draws only from a cached answer, so after a first load
-            // the infos are shown here.
-            if (await ThisApp.CurrentApp.GetData<InfoClass>(this, ThisApp.CurrentApp.InfosURL, "Info", null, null, oDraw) && !bShown)
-                oDraw.Execute(null);
+            }));
         }
 
         void OnProfilClicked(object sender, EventArgs args)

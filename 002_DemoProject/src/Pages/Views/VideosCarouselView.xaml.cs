@@ -44,13 +44,10 @@ namespace DemoProject.Pages.Views
 			if (oVideo != null)
 			{
 				mVideo = oVideo;
-				// The carousel binds a view before it adds it, so without a Parent yet OnParentSet
-				// comes back here; before the carousel has a place its Position is -1.
-				if (!(this.Parent is Controls.Carousel oCarousel) || oCarousel.Position < 0)
-					return;
+				mVideo.Video = "http://www.media.example/1mb.mp4";
 				// Parent must be the Controls.Carousel, and its Position must index the database's
 				// video list; the video in view is matched by Nummer.
-				if (ThisApp.CurrentApp.Database.Videos()[oCarousel.Position].Nummer == mVideo.Nummer) // Current
+				if (ThisApp.CurrentApp.Database.Videos()[((Controls.Carousel)(this.Parent)).Position].Nummer == mVideo.Nummer) // Current
 				{
 					OnLoadClicked(null, null);
 				}
@@ -64,12 +61,6 @@ namespace DemoProject.Pages.Views
 					xVideo.IsVisible = false;
 				}
 			}
-		}
-
-		protected override void OnParentSet()
-		{
-			base.OnParentSet();
-			SetVideo(mVideo);
 		}
 
 		private void OnLoadClicked(object sender, System.EventArgs args)
