@@ -1,5 +1,8 @@
 // Stand-in for AndroidX (Core, Fragment, AppCompat; only what the Android head calls); not the real thing.
-// Every permission is granted on the stand-in device; a request is answered on the main thread, as Android answers it later.
+// The stand-in device keeps the permissions granted to the app in permissions.txt in the personal folder (a new phone has none).
+// A request for permissions not yet granted shows the system's question as an alert for the device to answer ("Zulassen" or
+// "Ablehnen"); the answer, or at once the grant already kept, reaches the activity later on the main thread, as on Android.
+using System.IO;
 using System.Linq;
 using Android.Content;
 
@@ -9,7 +12,18 @@ namespace AndroidX.Core.App
     {
         public static void RequestPermissions(Android.App.Activity activity, string[] permissions, int requestCode)
         {
-            Xamarin.Forms.Device.BeginInvokeOnMainThread(() => activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Android.Content.PM.Permission.Granted).ToArray()));
+            Xamarin.Forms.Device.BeginInvokeOnMainThread(async () =>
+            {
+                var vAsked = permissions.Where(p => Content.ContextCompat.CheckSelfPermission(activity, p) != Android.Content.PM.Permission.Granted).ToList();
+                if (vAsked.Count > 0)
+                {
+                    var oQuestion = new Xamarin.Forms.Internals.AlertArguments("Berechtigung", "Der App Zugriff erlauben: " + string.Join(", ", vAsked) + "?", "Zulassen", "Ablehnen");
+                    Headless.HeadlessPlatform.Dialogs.Add(oQuestion);
+                    if (await oQuestion.Result.Task)
+                        File.AppendAllLines(Content.ContextCompat.Granted, vAsked);
+                }
+                activity.OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => Content.ContextCompat.CheckSelfPermission(activity, p)).ToArray());
+            });
         }
     }
 
@@ -40,7 +54,10 @@ namespace AndroidX.Core.Content
 {
     public class ContextCompat : Java.Lang.Object
     {
-        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) => Android.Content.PM.Permission.Granted;
+        internal static string Granted => Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal, System.Environment.SpecialFolderOption.Create), "permissions.txt");
+
+        public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission)
+            => File.Exists(Granted) && File.ReadAllLines(Granted).Contains(permission) ? Android.Content.PM.Permission.Granted : Android.Content.PM.Permission.Denied;
     }
 }
 

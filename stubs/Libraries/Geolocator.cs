@@ -1,8 +1,12 @@
 // Stand-in for Plugin.Geolocator (Xam.Plugin.Geolocator, not served here). Not the real library:
 // the device has a position only when the environment variable DEVICE_POSITION ("lat,lon") is
-// set; otherwise every call answers none (null).
+// set; otherwise every call answers none (null). As on a phone, the app gets it only once the device
+// granted it location (kept in permissions.txt, see stubs/Android/AndroidX.cs). Tied to that grant rather than to
+// StartListeningAsync: the app starts listening on a pool thread and asks for the position at once, which would race.
 using System;
 using System.Globalization;
+using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Plugin.Geolocator.Abstractions;
@@ -36,7 +40,8 @@ namespace Plugin.Geolocator
         static Position DevicePosition()
         {
             var aParts = Environment.GetEnvironmentVariable("DEVICE_POSITION")?.Split(',');
-            if (aParts == null || aParts.Length != 2)
+            string sGranted = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "permissions.txt");
+            if (aParts == null || aParts.Length != 2 || !File.Exists(sGranted) || !File.ReadAllLines(sGranted).Contains("android.permission.ACCESS_FINE_LOCATION"))
                 return null;
             return new Position(double.Parse(aParts[0], CultureInfo.InvariantCulture), double.Parse(aParts[1], CultureInfo.InvariantCulture));
         }

@@ -49,19 +49,27 @@ namespace DemoProject.Tests
             Assert.Equal("G", oApp.App.Profil.Farbe);
         }
 
-        // Without a position the list keeps the backend's order; with one it shows distances, nearest first. The map has a pin per course.
+        // A new phone asks for location when Kurse opens: denied, the list keeps the backend's order; granted, it shows distances, nearest first,
+        // and the next start asks no more. The map has a pin per course.
         [Fact]
         public void CoursesOrderByDistance()
         {
             using var oApp = new TestApp();
+            Environment.SetEnvironmentVariable("DEVICE_POSITION", "48.3,14.29");
             oApp.Menu("Kurse");
+            Assert.Contains("(1) Zulassen  (2) Ablehnen", oApp.Screen);
+            oApp.Do("Ablehnen");
             Assert.Matches(@"\] Abendgruppe Wien-Mariahilf \| Mariahilfer Straße 88, 1070 Wien\r?\n\[\d+\] Morgengruppe Graz-Zentrum \| [^\n]*Graz\r?\n", oApp.Screen);
             Assert.DoesNotContain(" km", oApp.Screen);
 
-            Environment.SetEnvironmentVariable("DEVICE_POSITION", "48.3,14.29");
             oApp.Menu("Kurse");
+            oApp.Do("Zulassen");
             Assert.Matches(@"\] Bewegungsgruppe Linz-Urfahr \| Hauptstraße 5, 4040 Linz \| 1,5 km\r?\n\[\d+\] Abendgruppe Wien-Mariahilf \| [^\n]* \| 152,6 km\r?\n\[\d+\] Morgengruppe Graz-Zentrum \| [^\n]* \| 161,5 km", oApp.Screen);
 
+            oApp.Start();
+            oApp.Menu("Kurse");
+            Assert.DoesNotContain("Zulassen", oApp.Screen);
+            Assert.Contains("1,5 km", oApp.Screen);
             oApp.Tap("<Karte>");
             Assert.StartsWith("== Kursorte ==", oApp.Screen);
             Assert.Equal(3, oApp.Screen.Split('\n').Count(s => s.StartsWith("pin ")));

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using Android.Content;
-using Android.Content.PM;
 using DemoProject.Controls;
 using DemoProject.Droid;
 using Headless;
@@ -162,24 +161,6 @@ namespace DemoProject.Tests
             oActivity.Intent.PutExtra("al_applink_data", "{\"target_url\":\"example://products?id=4711\"}");
             // The activity keeps the id to itself: the link is parsed without an exception.
             typeof(ProductActivity).GetMethod("OnCreate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(oActivity, new object[] { null });
-        }
-
-        [Fact]
-        public void LocationGrantReachesCoursesPage()
-        {
-            using var oApp = new TestApp();
-            oApp.Menu("Kurse");
-            Assert.DoesNotContain(" km", oApp.Screen);
-            Environment.SetEnvironmentVariable("DEVICE_POSITION", "48.2,16.37");
-            var oActivity = (MainActivity)oApp.Phone.Activity;
-            string[] aLocation = { Android.Manifest.Permission.AccessCoarseLocation, Android.Manifest.Permission.AccessFineLocation };
-            // A denied permission stops there; the grant makes the page draw the distances.
-            HeadlessPlatform.Post(() => oActivity.OnRequestPermissionsResult(1, aLocation, new[] { Permission.Granted, Permission.Denied }));
-            oApp.Do("");
-            Assert.DoesNotContain(" km", oApp.Screen);
-            HeadlessPlatform.Post(() => oActivity.OnRequestPermissionsResult(1, aLocation, new[] { Permission.Granted, Permission.Granted }));
-            oApp.Do("");
-            Assert.Contains(" km", oApp.Screen);
         }
     }
 }

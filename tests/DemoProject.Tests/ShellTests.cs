@@ -13,6 +13,8 @@ namespace DemoProject.Tests
             {
                 oApp.Menu(sEntry);
                 Assert.StartsWith("== " + (sEntry == "Start" ? " ==" : sEntry), oApp.Screen);
+                if (sEntry == "Kurse")
+                    oApp.Do("Ablehnen");
             }
         }
 
