@@ -56,7 +56,7 @@ namespace Xamarin.Forms.Platform.Android
         public TElement NewElement { get; }
     }
 
-    public interface IVisualElementRenderer : IRegisterable
+    public interface IVisualElementRenderer : IRegisterable, IDisposable
     {
         VisualElement Element { get; }
         global::Android.Views.View View { get; }
@@ -65,18 +65,27 @@ namespace Xamarin.Forms.Platform.Android
 
     public static class Platform
     {
+        static readonly BindableProperty RendererProperty = BindableProperty.CreateAttached("Renderer", typeof(IVisualElementRenderer), typeof(Platform), null);
+
         // The renderer registered (ExportRenderer) for the element's type, with the element set; null if none is registered.
         public static IVisualElementRenderer CreateRendererWithContext(VisualElement element, Context context)
         {
-            var oRenderer = Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(element);
+            var oRenderer = Registrar.Registered.GetHandlerForObject<IVisualElementRenderer>(element, context);
             oRenderer?.SetElement(element);
             return oRenderer;
         }
+
+        // The renderer the platform keeps for a shown element.
+        public static IVisualElementRenderer GetRenderer(VisualElement bindable) => (IVisualElementRenderer)bindable.GetValue(RendererProperty);
+        public static void SetRenderer(VisualElement bindable, IVisualElementRenderer value) => bindable.SetValue(RendererProperty, value);
     }
 
     // The renderer is the native view group; its size follows the element's (in pixels), and effects attach to it.
     public abstract class VisualElementRenderer<TElement> : global::Android.Views.ViewGroup, IVisualElementRenderer, IEffectControlProvider where TElement : VisualElement
     {
+        protected VisualElementRenderer() { }
+        protected VisualElementRenderer(Context context) : base(context) { }
+
         public TElement Element { get; private set; }
         public global::Android.Views.ViewGroup ViewGroup => this;
         VisualElement IVisualElementRenderer.Element => Element;
@@ -112,6 +121,18 @@ namespace Xamarin.Forms.Platform.Android
             Layout(0, 0, (int)Math.Max(0, Element.Width * oMetrics.Density), (int)Math.Max(0, Element.Height * oMetrics.Density));
         }
 
+        // A disposed renderer no longer follows its element.
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && Element != null)
+            {
+                Element.PropertyChanged -= OnElementPropertyChanged;
+                if (Platform.GetRenderer(Element) == this)
+                    Platform.SetRenderer(Element, null);
+            }
+            base.Dispose(disposing);
+        }
+
         void IEffectControlProvider.RegisterEffect(Effect effect)
         {
             if (effect is PlatformEffect oEffect)
@@ -124,6 +145,9 @@ namespace Xamarin.Forms.Platform.Android
 
     public abstract class ViewRenderer<TView, TNativeView> : VisualElementRenderer<TView> where TView : Xamarin.Forms.View where TNativeView : global::Android.Views.View
     {
+        protected ViewRenderer() { }
+        protected ViewRenderer(Context context) : base(context) { }
+
         public TNativeView Control { get; private set; }
         internal override global::Android.Views.View ControlView => Control;
         protected void SetNativeControl(TNativeView control) { Control = control; }

@@ -5,7 +5,8 @@ namespace Java.Lang
 {
     public class Object : IDisposable
     {
-        public void Dispose() { }
+        public void Dispose() => Dispose(true);
+        protected virtual void Dispose(bool disposing) { }
     }
 
     public sealed class Runtime : Object

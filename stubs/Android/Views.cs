@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android's Android.Views, Android.Widget and Android.Animation (only what the Android head calls); not the real thing.
-// Views keep what is set on them (size, background, elevation, listeners), and PerformClick / PerformLongClick work as on Android.
+// Views keep what is set on them (size, background, elevation, listeners, a video's file), and PerformClick / PerformLongClick work as on Android.
 using System;
 using System.Collections.Generic;
 
@@ -24,6 +24,10 @@ namespace Android.Views
         public event EventHandler Click;
         public event EventHandler<LongClickEventArgs> LongClick;
 
+        public View() { }
+        public View(Content.Context context) { Context = context; }
+
+        public Content.Context Context { get; }
         public int Width { get; private set; }
         public int Height { get; private set; }
         public View RootView => this;
@@ -71,7 +75,11 @@ namespace Android.Views
         }
     }
 
-    public abstract class ViewGroup : View { }
+    public abstract class ViewGroup : View
+    {
+        protected ViewGroup() { }
+        protected ViewGroup(Content.Context context) : base(context) { }
+    }
 
     public class Window : Java.Lang.Object
     {
@@ -111,6 +119,48 @@ namespace Android.Widget
     }
 
     public class Button : TextView { }
+
+    // Decodes nothing and shows no frames: keeps the file it is given and whether it plays (a missing file does not play),
+    // and prints a line when it starts or stops. Nothing ends its playback by itself; Complete() (no member of the real one)
+    // does what the file's end does.
+    public class VideoView : Views.View
+    {
+        public VideoView(Content.Context context) : base(context) { }
+
+        public event EventHandler Completion;
+
+        public string VideoPath { get; private set; }
+        public MediaController MediaController { get; private set; }
+        public bool IsPlaying { get; private set; }
+
+        public void SetVideoPath(string path) { VideoPath = path; IsPlaying = false; }
+        public void SetMediaController(MediaController controller) { MediaController = controller; }
+
+        public void Start()
+        {
+            IsPlaying = System.IO.File.Exists(VideoPath);
+            Console.WriteLine("VideoView: " + (IsPlaying ? "plays " : "cannot play ") + VideoPath);
+        }
+
+        public void StopPlayback()
+        {
+            if (IsPlaying)
+                Console.WriteLine("VideoView: stopped " + VideoPath);
+            IsPlaying = false;
+        }
+
+        public void Complete()
+        {
+            IsPlaying = false;
+            Completion?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    public class MediaController : Views.View
+    {
+        public MediaController(Content.Context context) : base(context) { }
+        public void SetAnchorView(Views.View view) { }
+    }
 
     public enum ToastLength { Short, Long }
 

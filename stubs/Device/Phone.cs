@@ -10,6 +10,7 @@ using System.Text.RegularExpressions;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using AndroidPlatform = Xamarin.Forms.Platform.Android.Platform;
 
 namespace Headless
 {
@@ -29,6 +30,8 @@ namespace Headless
         // The view made for each item of an items view, made once as a renderer does.
         readonly System.Runtime.CompilerServices.ConditionalWeakTable<ItemsView, Dictionary<object, View>> mCells = new System.Runtime.CompilerServices.ConditionalWeakTable<ItemsView, Dictionary<object, View>>();
         readonly List<Item> mItems = new List<Item>();
+        // The elements the platform made a renderer for when shown; it keeps each while the element is on the app's pages.
+        readonly List<VisualElement> mRendered = new List<VisualElement>();
 
         public bool Stopped { get; private set; }
         public object Activity => mActivity;
@@ -143,6 +146,15 @@ namespace Headless
             if (oAction != null)
                 HeadlessPlatform.Post(oAction);
             RunUntilIdle();
+            // As Android disposes the renderers of a page taken off the screen.
+            HeadlessPlatform.OnMain(() =>
+            {
+                foreach (var oGone in mRendered.Where(e => !Attached(e)).ToList())
+                {
+                    AndroidPlatform.GetRenderer(oGone).Dispose();
+                    mRendered.Remove(oGone);
+                }
+            });
             // An activity that finished (the back key on the first page) ends the app, as on Android.
             if ((mActivity as Android.App.Activity)?.IsFinishing == true && !Stopped)
             {
@@ -222,6 +234,18 @@ namespace Headless
                 }
             });
             return string.Join(Environment.NewLine, vLines);
+        }
+
+        static bool Attached(Element element) => element is Application || element != null && Attached(element.Parent);
+
+        Xamarin.Forms.Platform.Android.IVisualElementRenderer Renderer(VisualElement element)
+        {
+            if (AndroidPlatform.GetRenderer(element) == null)
+            {
+                AndroidPlatform.SetRenderer(element, AndroidPlatform.CreateRendererWithContext(element, (Android.Content.Context)mActivity));
+                mRendered.Add(element);
+            }
+            return AndroidPlatform.GetRenderer(element);
         }
 
         static Page Shown(Page page, ref string title)
@@ -317,6 +341,12 @@ namespace Headless
                         lines.Add(Number(new Item { Tap = oTap }) + sLabel);
                     else if (!string.IsNullOrWhiteSpace(sLabel))
                         lines.Add(sLabel);
+                    return;
+                // The app's video player shows what its renderer's VideoView plays.
+                case View oVideo when oVideo.GetType().FullName == "DemoProject.Controls.Video":
+                    var oRenderer = Renderer(oVideo);
+                    var oPlayer = (Android.Widget.VideoView)oRenderer.GetType().GetProperty("Control").GetValue(oRenderer);
+                    lines.Add("video " + Path.GetFileName(oPlayer.VideoPath) + (oPlayer.IsPlaying ? " (plays)" : " (stopped)"));
                     return;
                 case Xamarin.Forms.GoogleMaps.Map oMap:
                     lines.AddRange(oMap.Pins.Select(p => "pin " + p.Label + " | " + p.Address));

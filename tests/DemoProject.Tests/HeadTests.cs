@@ -5,6 +5,7 @@ using Android.Content;
 using Android.Content.PM;
 using DemoProject.Controls;
 using DemoProject.Droid;
+using DemoProject.Droid.Renderers;
 using Headless;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
@@ -135,6 +136,19 @@ namespace DemoProject.Tests
             Platform.CreateRendererWithContext(oBox, oActivity).View.Draw(oCanvas);
             // 100 units are 262 pixels at density 2.625.
             Assert.Equal($"RoundRect RectF(0, 0, 262, 105) {26.2f} {26.2f} #FFFF0000", oCanvas.Drawn.Single());
+
+            string sFile = Path.Combine(oApp.Data, "media", "video.mp4");
+            var oVideo = new Video { Source = ImageSource.FromFile(sFile), LoopPlay = true };
+            var oPlayer = ((VideoRenderer)Platform.CreateRendererWithContext(oVideo, oActivity)).Control;
+            Assert.Null(oPlayer.MediaController);
+            oVideo.Start();
+            Assert.Equal(sFile, oPlayer.VideoPath);
+            oPlayer.Complete();
+            Assert.True(oPlayer.IsPlaying);
+            oVideo.Stop();
+            Assert.False(oPlayer.IsPlaying);
+            oVideo.ShowController = true;
+            Assert.NotNull(oPlayer.MediaController);
         }
 
         [Fact]

@@ -1,8 +1,10 @@
 using System.IO;
 using DemoProject.Controls;
+using DemoProject.Droid.Renderers;
 using DemoProject.Pages.Views;
 using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
+using Xamarin.Forms.Platform.Android;
 using Xunit;
 
 namespace DemoProject.Tests
@@ -26,11 +28,13 @@ namespace DemoProject.Tests
             oApp.Tap("Rückenfit in 10 Minuten");
             string sFile = Path.Combine(oApp.Home, "Documents", "Video", "V201.mp4");
             var oVideo = ((VideosDetailPage)oApp.App.Navigation.Active()).FindByName<Video>("xVideo");
-            oApp.Until(() => (oVideo.Source as FileImageSource)?.File == sFile && oVideo.IsPlaying);
+            oApp.Until(() => oApp.Screen.Contains("video V201.mp4 (plays)"));
             Assert.Equal(File.ReadAllBytes(Path.Combine(oApp.Data, "media", "video.mp4")), File.ReadAllBytes(sFile));
             Assert.Equal(sFile, oApp.App.Database.Videos().Find(v => v.Nummer == "V201").VideoDatei);
-            Assert.Equal(sFile, ((FileImageSource)oVideo.Source).File);
-            Assert.True(oVideo.IsPlaying);
+            var oPlayer = ((VideoRenderer)Platform.GetRenderer(oVideo)).Control;
+            Assert.Equal(sFile, oPlayer.VideoPath);
+            oApp.Do("back");
+            Assert.False(oPlayer.IsPlaying);
         }
     }
 }

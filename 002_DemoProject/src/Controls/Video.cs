@@ -4,8 +4,8 @@ using Xamarin.Forms;
 namespace DemoProject.Controls
 {
     /// <summary>
-    /// Video player view. The playing itself is the device's job; this view keeps the source and
-    /// the state (IsPlaying) that the device reads. Start and Stop may be called from any thread.
+    /// Video player view. The Android head's VideoRenderer plays it: this view keeps the source and
+    /// the state (IsPlaying), whose change the renderer follows. Start and Stop may be called from any thread.
     /// </summary>
     public class Video : View
     {
@@ -61,9 +61,14 @@ namespace DemoProject.Controls
         }
 
         /// <summary>
-        /// True while the source plays.
+        /// True while the source plays; each set is raised as a property change, so Start() plays anew.
         /// </summary>
-        public bool IsPlaying { get; private set; }
+        public bool IsPlaying
+        {
+            get { return mPlaying; }
+            private set { mPlaying = value; OnPropertyChanged(); }
+        }
+        bool mPlaying;
 
         /// <summary>
         /// Plays the source from the start; without a source nothing plays.
