@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android's Android.Views, Android.Widget and Android.Animation (only what the Android head calls); not the real thing.
-// Views keep what is set on them (size, background, elevation, listeners, a video's file), and PerformClick / PerformLongClick work as on Android.
+// Views keep what is set on them (size, background, listeners, a video's file), and PerformClick / PerformLongClick work as on Android.
 using System;
 using System.Collections.Generic;
 
