@@ -59,6 +59,20 @@ namespace AndroidX.Core.Content
         public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission)
             => File.Exists(Granted) && File.ReadAllLines(Granted).Contains(permission) ? Android.Content.PM.Permission.Granted : Android.Content.PM.Permission.Denied;
     }
+
+    // A file under a root of the provider that the head's manifest declares for the authority (its paths resource) becomes a
+    // content URI "content://authority/rootname/relative path"; a file under no root is refused, as on Android.
+    public class FileProvider : Java.Lang.Object
+    {
+        public static Android.Net.Uri GetUriForFile(Context context, string authority, Java.IO.File file)
+        {
+            string sFile = Path.GetFullPath(file.AbsolutePath);
+            foreach (var (sName, sRoot) in Head.FileProviderRoots(context, authority))
+                if (sFile.StartsWith(sRoot + Path.DirectorySeparatorChar))
+                    return Android.Net.Uri.Parse("content://" + authority + "/" + sName + "/" + sFile.Substring(sRoot.Length + 1));
+            throw new System.ArgumentException("Failed to find configured root that contains " + sFile);
+        }
+    }
 }
 
 namespace AndroidX.Fragment.App

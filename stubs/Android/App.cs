@@ -114,7 +114,7 @@ namespace Android
             public const string AccessCoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
             public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
             public const string ReadExternalStorage = "android.permission.READ_EXTERNAL_STORAGE";
-            public const string BindNotificationListenerService = "android.permission.BIND_NOTIFICATION_LISTENER_SERVICE";
+            public const string PostNotifications = "android.permission.POST_NOTIFICATIONS";
         }
     }
 }
@@ -122,6 +122,11 @@ namespace Android
 namespace Android.OS
 {
     public interface IParcelable { }
+
+    public class FileUriExposedException : Exception
+    {
+        public FileUriExposedException(string sMessage) : base(sMessage) { }
+    }
 
     public sealed class Bundle : Java.Lang.Object
     {
@@ -149,7 +154,7 @@ namespace Android.OS
     public static class Environment
     {
         [Obsolete("deprecated")]
-        public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "sdcard"));
+        public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "sdcard")).FullName);
     }
 }
 

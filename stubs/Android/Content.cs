@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace Android.Content
 {
@@ -16,7 +17,7 @@ namespace Android.Content
         public string PackageName => Head.Package;
         public Res.Resources Resources => new Res.Resources(this);
         public Res.AssetManager Assets => new Res.AssetManager();
-        public Java.IO.File CacheDir => new Java.IO.File(Path.Combine(Path.GetTempPath(), PackageName, "cache"));
+        public Java.IO.File CacheDir => new Java.IO.File(Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), PackageName, "cache")).FullName);
 
         public Java.Lang.Object GetSystemService(string sName)
         {
@@ -31,12 +32,16 @@ namespace Android.Content
 
         public virtual void StartActivity(Intent oIntent)
         {
+            // As on Android since target SDK 24, a file URI handed to another app is refused.
+            string sFileUri = oIntent.Uris().FirstOrDefault(u => u.StartsWith("file://"));
+            if (sFileUri != null)
+                throw new OS.FileUriExposedException(sFileUri + " exposed beyond app through Intent");
             Console.WriteLine("StartActivity: " + oIntent);
         }
     }
 
     [Flags]
-    public enum ActivityFlags { PreviousIsTop = 0x1000000, ClearTop = 0x4000000, NewTask = 0x10000000, NoHistory = 0x40000000, ExcludeFromRecents = 0x800000 }
+    public enum ActivityFlags { GrantReadUriPermission = 0x1, PreviousIsTop = 0x1000000, ClearTop = 0x4000000, NewTask = 0x10000000, NoHistory = 0x40000000, ExcludeFromRecents = 0x800000 }
 
     public class Intent : Java.Lang.Object
     {
@@ -75,6 +80,15 @@ namespace Android.Content
         public Intent SetAction(string sAction) { mAction = sAction; return this; }
         public Intent AddCategory(string sCategory) { mCategories.Add(sCategory); return this; }
         public Intent SetData(Net.Uri oUri) { Data = oUri; return this; }
+
+        // The URIs that the intent hands on: its data and its extras, those of an intent within too.
+        internal IEnumerable<string> Uris()
+        {
+            var oValues = new List<object> { Data };
+            if (Extras != null)
+                oValues.AddRange(Extras.Values.Values);
+            return oValues.OfType<Net.Uri>().Select(u => u.ToString()).Concat(oValues.OfType<Intent>().SelectMany(i => i.Uris()));
+        }
 
         public static Intent CreateChooser(Intent oTarget, string sTitle) => new Intent("android.intent.action.CHOOSER").Put("android.intent.extra.INTENT", oTarget).Put("android.intent.extra.TITLE", sTitle);
 

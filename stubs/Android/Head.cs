@@ -21,6 +21,16 @@ namespace Android.Content
         public static string VersionName => (string)Manifest.Value.Attribute(A + "versionName");
         public static int VersionCode => (int)Manifest.Value.Attribute(A + "versionCode");
 
+        // The roots (name, full path) of the paths resource of the manifest's provider for the authority: files-path in the
+        // personal folder, cache-path in the cache folder.
+        public static (string, string)[] FileProviderRoots(Context oContext, string sAuthority)
+        {
+            var oProvider = Manifest.Value.Descendants("provider").Single(p => (string)p.Attribute(A + "authorities") == sAuthority);
+            string sPaths = ((string)oProvider.Element("meta-data").Attribute(A + "resource")).Replace("@xml/", "");
+            return XDocument.Load(Path.Combine(Dir, "Resources", "xml", sPaths + ".xml")).Root.Elements().Select(e => ((string)e.Attribute("name"),
+                Path.GetFullPath(Path.Combine(e.Name == "cache-path" ? oContext.CacheDir.AbsolutePath : Environment.GetFolderPath(Environment.SpecialFolder.Personal), (string)e.Attribute("path"))).TrimEnd('/'))).ToArray();
+        }
+
         // The file behind a resource id: the field of the head's Resource.<kind> class holding it, then Resources/<kind>*/<name>.*
         public static string ResourceFile(object oContext, string sKind, int iId)
         {

@@ -21,7 +21,7 @@ namespace Java.IO
 {
     public class File : Java.Lang.Object
     {
-        public File(string path) { System.IO.Directory.CreateDirectory(path); AbsolutePath = path; }
+        public File(string path) { AbsolutePath = path; }
         public string AbsolutePath { get; }
     }
 }

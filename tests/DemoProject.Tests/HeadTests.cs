@@ -65,6 +65,10 @@ namespace DemoProject.Tests
             oUtils.ZipFile(sFile + ".alt", sFile + ".zip", true);
             Assert.False(oUtils.FileExists(sFile + ".alt"));
             Assert.Equal("Grüß Gott", System.Text.Encoding.UTF8.GetString(oUtils.UnzipFile(sFile + ".zip", sFile + ".neu")));
+            // Neither the read zip nor, after a failure, the zip being written stays open.
+            File.Open(sFile + ".zip", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+            Assert.Throws<FileNotFoundException>(() => oUtils.ZipFile(sFile + ".fehlt", sFile + ".leer"));
+            File.Open(sFile + ".leer", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
 
         [Fact]
@@ -79,7 +83,7 @@ namespace DemoProject.Tests
             Console.SetOut(oLines);
             try
             {
-                oUtils.Share("Deine Erfolge", "Betreff", "Text", "/tmp/erfolge.png").Wait();
+                oUtils.Share("Deine Erfolge", "Betreff", "Text", oUtils.GetPersonalFile("erfolge.png", "Export")).Wait();
                 oUtils.ShowToast("Hallo");
             }
             finally
@@ -87,7 +91,8 @@ namespace DemoProject.Tests
                 Console.SetOut(oOut);
             }
             string sLines = oLines.ToString();
-            Assert.Matches(@"StartActivity: Intent \{ android.intent.action.CHOOSER .*android.intent.action.SEND image/png .*file:///tmp/erfolge.png", sLines);
+            // Android refuses a file URI: the file goes as the app's content URI, which the receiver may read.
+            Assert.Matches(@"StartActivity: Intent \{ android.intent.action.CHOOSER .*android.intent.action.SEND image/png GrantReadUriPermission .*=content://com.demoproject.droid.fileprovider/files/Export/erfolge.png", sLines);
             Assert.Contains("Toast: Hallo", sLines);
         }
 

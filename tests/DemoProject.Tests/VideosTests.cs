@@ -35,6 +35,8 @@ namespace DemoProject.Tests
             Assert.Equal(sFile, oPlayer.VideoPath);
             oApp.Do("back");
             Assert.False(oPlayer.IsPlaying);
+            // A download's result is known once it has ended.
+            Assert.True(oApp.App.Utils.DownloadFile(oApp.App.Database.Videos().Find(v => v.Nummer != "V201"), "Video", "VideoDatei", "mp4").Result);
         }
     }
 }

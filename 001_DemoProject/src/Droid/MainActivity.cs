@@ -107,8 +107,11 @@ namespace DemoProject.Droid
             }
             catch (Exception e)
             {
-                ThisApp.CurrentApp.Utils.TrackEvent("EXCEPTION",
+                // Without the app (it is created by LoadApplication) there is nothing to track with;
+                // the failure is passed on, so the activity does not go on half-initialized.
+                ThisApp.CurrentApp?.Utils.TrackEvent("EXCEPTION",
                                                     "Message", e.Message);
+                throw;
             }
         }
 
@@ -282,7 +285,7 @@ namespace DemoProject.Droid
         }
         public bool RequestPushNotificationPermission()
         {
-            ActivityCompat.RequestPermissions(this, new[] { Manifest.Permission.BindNotificationListenerService }, 2);
+            ActivityCompat.RequestPermissions(this, new[] { Manifest.Permission.PostNotifications }, 2);
             return CheckPushNotificationPermission();
         }
         public bool RequestStoragePermission()
@@ -293,19 +296,19 @@ namespace DemoProject.Droid
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults)
         {
-            // check, if all permission where granted; if not, we exit here
+            // check, if all permission where granted; an empty grantResults array, as delivered
+            // when the dialog is cancelled, grants nothing
+            bool bGranted = grantResults.Length > 0;
             for (int i = 0; i < grantResults.Length; i++)
             {
                 if (grantResults[i] != Permission.Granted)
                 {
-                    return;
+                    bGranted = false;
                 }
             }
 
-            // Any denied entry returns here, so Xamarin.Essentials, Plugin.Permissions and the
-            // base class only ever see requests where every permission was granted. An empty
-            // grantResults array, as delivered when the dialog is cancelled, skips the loop and is
-            // passed on as if granted.
+            // Xamarin.Essentials, Plugin.Permissions and the base class get every answer, granted
+            // or not, so that requests awaited there complete.
             Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
             // These cases match the request codes used above: 1 for location, 2 for notifications
@@ -321,13 +324,13 @@ namespace DemoProject.Droid
                 case 1:
                 case 25:
                     {
-                        // If a permission is granted, Plugin.Permissions must be notified directly!
+                        // Plugin.Permissions must be notified directly!
                         Plugin.Permissions.PermissionsImplementation.Current.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
-                    // Only when the active page is a KursePage is it told that location was
-                    // granted. The match is on the type name, so other pages ignore the grant.
+                    // Only when location was granted and the active page is a KursePage is it told.
+                    // The match is on the type name, so other pages ignore the grant.
                     View oNoDataView = ThisApp.CurrentApp.Navigation.Active();
-                    if (oNoDataView.GetType().ToString().Contains("KursePage") == true)
+                    if (bGranted && oNoDataView.GetType().ToString().Contains("KursePage") == true)
                     {
                         (oNoDataView as KursePage).OnLocationPermissionGranted();
                     }

@@ -273,23 +273,25 @@ namespace DemoProject.Droid
 
 		public byte[] ZipFile(string sSource, string sDestination, bool bDelete = false)
 		{
-			ZipOutputStream m_objZOut = new ZipOutputStream(File.Create(sDestination));
-			// The entry name is the part after the last "/". A path without "/" is used whole,
-			// because LastIndexOf returns -1.
-			ZipEntry entry = new ZipEntry(sSource.Substring(sSource.LastIndexOf("/") + 1));
-			entry.Size = new FileInfo(sSource).Length;
-			m_objZOut.PutNextEntry(entry);
-
-			byte[] buffer = new byte[4096];
-			using (FileStream streamReader = File.OpenRead(sSource))
+			using (ZipOutputStream m_objZOut = new ZipOutputStream(File.Create(sDestination)))
 			{
-				StreamUtils.Copy(streamReader, m_objZOut, buffer);
-			}
+				// The entry name is the part after the last "/". A path without "/" is used whole,
+				// because LastIndexOf returns -1.
+				ZipEntry entry = new ZipEntry(sSource.Substring(sSource.LastIndexOf("/") + 1));
+				entry.Size = new FileInfo(sSource).Length;
+				m_objZOut.PutNextEntry(entry);
 
-			m_objZOut.CloseEntry();
-			// Close also closes the underlying file stream. It must run before the destination is
-			// read back below.
-			m_objZOut.Close();
+				byte[] buffer = new byte[4096];
+				using (FileStream streamReader = File.OpenRead(sSource))
+				{
+					StreamUtils.Copy(streamReader, m_objZOut, buffer);
+				}
+
+				m_objZOut.CloseEntry();
+				// Close also closes the underlying file stream. It must run before the destination is
+				// read back below; on an error the using closes it.
+				m_objZOut.Close();
+			}
 
 			if (bDelete)
 			{
@@ -301,14 +303,15 @@ namespace DemoProject.Droid
 
 		public byte[] UnzipFile(string sSource, string sDestination, bool bDelete = false)
 		{
-			ZipFile zip = new ZipFile(File.OpenRead(sSource));
-
+			// Disposing the zip closes the source file too.
+			using (ZipFile zip = new ZipFile(File.OpenRead(sSource)))
 			foreach (ZipEntry entryZip in zip)
 			{
 				Stream str = zip.GetInputStream(entryZip);
 
 				byte[] buffer = new byte[4096];
 
+				using (str)
 				using (FileStream streamWriter = File.Create(sDestination))
 				{
 					StreamUtils.Copy(str, streamWriter, buffer);
@@ -835,15 +838,14 @@ namespace DemoProject.Droid
 			// "17.png".
 			string sNummer = oObject.GetType().GetProperty("Nummer").GetValue(oObject).ToString();
 
-			SemaphoreSlim oMutex = new SemaphoreSlim(1);
+			// Released when the download has ended, so the result below is known.
+			SemaphoreSlim oMutex = new SemaphoreSlim(0);
 
 			// Download des Bildes für Länder, Versicherer und Leistungserbringer
 			WebClient oWebClient = new WebClient();
 			oWebClient.CachePolicy = new System.Net.Cache.RequestCachePolicy(System.Net.Cache.RequestCacheLevel.BypassCache);
 
-			oWebClient.DownloadDataAsync(new System.Uri(oObject.GetType().GetProperty(sSource).GetValue(oObject).ToString()));
-
-			// The flag is set and stored before the download finishes, so the database marks the
+			// The flag is set and stored before the download starts, so the database marks the
 			// record as in progress.
 			oObject.GetType().GetProperty(sTarget + "Downloading").SetValue(oObject, true);
 			ThisApp.CurrentApp.Database.Update(oObject);
@@ -864,7 +866,7 @@ namespace DemoProject.Droid
 					byte[] aDownload = args.Result;
 
 					// A null or empty result writes no file and leaves the stored Downloading flag
-					// set.
+					// set; the result is false.
 					if ((aDownload != null) && (aDownload.Length != 0))
 					{
 						try
@@ -892,14 +894,23 @@ namespace DemoProject.Droid
 						catch (Exception eException)
 						{
 							// Hier nichts tun, das Ergebnis ist false
+							oMutex.Release();
+
 							if (ThisApp.IsDebug())
 							{
 								await ThisApp.DisplayAlert(eException.Message, "Exception", "OK");
 							}
 						}
 					}
+					else
+					{
+						oMutex.Release();
+					}
 				}
 			};
+
+			// The handler is attached first, so that no completion is missed.
+			oWebClient.DownloadDataAsync(new System.Uri(oObject.GetType().GetProperty(sSource).GetValue(oObject).ToString()));
 
 			await oMutex.WaitAsync();
 
@@ -932,13 +943,16 @@ namespace DemoProject.Droid
 						sFileMimeType = "text/txt";
 						break;
 					default:
-						sFileMimeType = "application/octetstream";
+						sFileMimeType = "application/octet-stream";
 						break;
 				}
 
 				intent.SetType(sFileMimeType);
-				// The file is passed as a plain file URI built from the absolute path.
-				intent.PutExtra(Intent.ExtraStream, Android.Net.Uri.Parse("file://" + sFile));
+				// The file is passed as a content URI of the app's FileProvider (AndroidManifest.xml,
+				// Resources/xml/file_paths.xml), which the receiving app may read; Android refuses a
+				// plain file URI.
+				intent.PutExtra(Intent.ExtraStream, AndroidX.Core.Content.FileProvider.GetUriForFile((Activity)MainActivity, ((Activity)MainActivity).PackageName + ".fileprovider", new Java.IO.File(sFile)));
+				intent.AddFlags(ActivityFlags.GrantReadUriPermission);
 			}
 			else
 			{
@@ -949,7 +963,7 @@ namespace DemoProject.Droid
 
 			Intent chooserIntent = Intent.CreateChooser(intent, sTitle ?? string.Empty);
 			chooserIntent.SetFlags(ActivityFlags.ClearTop);
-			chooserIntent.SetFlags(ActivityFlags.NewTask);
+			chooserIntent.AddFlags(ActivityFlags.NewTask);
 
 			((Activity)MainActivity).StartActivity(chooserIntent);
 

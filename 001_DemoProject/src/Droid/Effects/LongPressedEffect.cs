@@ -89,13 +89,13 @@ namespace DemoProject.Droid.Effects
                 {
                     if (Control != null)
                     {
-                        Control.LongClickable = true;
+                        Control.LongClickable = false;
                         Control.LongClick -= Control_LongClick;
                         Control.Click -= Control_Click;
                     }
                     else
                     {
-                        Container.LongClickable = true;
+                        Container.LongClickable = false;
                         Container.LongClick -= Control_LongClick;
                         Container.Click -= Control_Click;
                     }
