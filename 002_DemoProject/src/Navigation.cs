@@ -133,7 +133,6 @@ namespace DemoProject
                 {
                     if (mViews[i].ToString().Equals(oView.GetType().ToString()))
                     {
-                        oView = mViews[mViews.Count - 1];
                         mViews[i] = null;
                         mViews.RemoveAt(i);
                         mModes.RemoveAt(i);

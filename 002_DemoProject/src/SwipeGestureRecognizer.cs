@@ -50,13 +50,6 @@ namespace DemoProject
                 case GestureStatus.Running:
                     translatedX = e.TotalX;
                     translatedY = e.TotalY;
-                   
-                    // A rightward pan fires as soon as horizontal movement outweighs vertical,
-                    // before the finger lifts, and again on every update that still does.
-                    if (translatedX > 0 && translatedX > Math.Abs(translatedY))
-                    {
-                        Command?.Execute(SwipeTypes.Right);
-                    }
                     break;
 
                 case GestureStatus.Completed:

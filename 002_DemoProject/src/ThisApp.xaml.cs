@@ -482,7 +482,7 @@ namespace DemoProject {
                     }
                     return(false);
                 }
-                if (oJson.Count == 0) { return false; }
+                if (oJson == null || oJson.Count == 0) { return false; }
                 if (oDraw != null && string.IsNullOrEmpty(sJson)) {
                     oDraw.Execute(null);
                 }
@@ -517,7 +517,9 @@ namespace DemoProject {
                                             if (typeof(T) == typeof(FragebogenClass)) {
                                                 iFragebogen2 = int.Parse(((FragebogenClass)(ICacheClass)oReceived).Abfrage);
                                             }
-                                            oBuild?.Invoke(oReceived.Json);
+                                            if (oBuild != null) {
+                                                await oBuild(oReceived.Json);
+                                            }
                                             bFound = true;
                                         }
                                     }
@@ -527,6 +529,7 @@ namespace DemoProject {
                                             ProfilClass oProfil = CurrentApp.Database.SelectRow<ProfilClass>(CurrentApp.Profil.Email);
                                             oProfil.Fragebogen = iFragebogen2;
                                             CurrentApp.Database.Update(oProfil);
+                                            mProfil.Fragebogen = iFragebogen2;
                                         }
                                     }
                                 }
@@ -542,7 +545,9 @@ namespace DemoProject {
                                         Json = oDraw != null ? oJson[3].ToString() : "", URL = sURL, Method = "POST", Refresh = oDateTime
                                     };
                                     Database.InsertOrReplace(oApiCache2);
-                                    oBuild?.Invoke("");
+                                    if (oBuild != null) {
+                                        await oBuild("");
+                                    }
                                 }
                                 if (oDraw != null && oApiCache == null) {
                                     oDraw.Execute(null);
@@ -588,7 +593,7 @@ namespace DemoProject {
                 if (oMatchesB.Count > 0) {
                     string sPosition = oMatchesB[0].Groups[1].ToString();
                     string sDecimal = oMatchesB[0].Groups[2].ToString();
-                    return double.Parse("0" + sPosition + "," + sDecimal);
+                    return double.Parse("0" + sPosition + "." + sDecimal, CultureInfo.InvariantCulture);
                 }
 
                 int iNumber = Regex.Matches(sText, @"^\d+$").Count;

@@ -64,8 +64,29 @@ namespace DemoProject.Tests
             Assert.Contains("-- Alle Wochenkommentare werden gelöscht --", oApp.Screen);
             oApp.Do("Nein");
             Assert.True(oApp.App.Database.Exists<WocheClass>());
+            Assert.True(oApp.App.Database.Exists<ErfolgClass>());
             ProfilClass oProfil = oApp.App.Database.SelectRows<ProfilClass>().Single();
             Assert.Equal(new object[] { 0.0, null, 0 }, new object[] { oProfil.Startgewicht, oProfil.Wochenstart, oProfil.Tagespunkte });
+        }
+
+        // On a phone set to English the decimal comma still reads as a comma.
+        [Fact]
+        public void DecimalCommaReadsTheSameInEnglish()
+        {
+            using var oApp = new TestApp();
+            CultureInfo oCulture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                oApp.Menu("Profil");
+                oApp.Do("type " + oApp.Find("NumericEntry:") + " 80,5");
+                oApp.Tap("<Speichern>");
+                Assert.Equal(80.5, oApp.App.Database.SelectRows<ProfilClass>().Single().Startgewicht);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = oCulture;
+            }
         }
 
         [Fact]

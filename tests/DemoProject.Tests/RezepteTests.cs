@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using DemoProject.Controls;
 using DemoProject.Pages.Views;
@@ -44,6 +45,21 @@ namespace DemoProject.Tests
             oApp.Tap("\\uf057");
             oApp.Type("Rezept", "creme");
             Assert.Equal(new[] { Topfen }, Shown(oApp));
+        }
+
+        // A list that cannot be read leaves the page free: the next pull loads it.
+        [Fact]
+        public void UnreadableListLeavesTheRefreshFree()
+        {
+            using var oApp = new TestApp();
+            string sFile = Path.Combine(oApp.Data, "rezepte.json");
+            string sList = File.ReadAllText(sFile);
+            File.WriteAllText(sFile, sList.Replace("\"Vegan\": false", "\"Vegan\": \"nein\""));
+            oApp.Menu("Rezepte");
+            Assert.Empty(Shown(oApp));
+            File.WriteAllText(sFile, sList);
+            oApp.Do("refresh");
+            Assert.Equal(new[] { Hafer, Linsen, Pute, Topfen }, Shown(oApp));
         }
 
         [Fact]

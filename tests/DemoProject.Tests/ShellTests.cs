@@ -57,8 +57,8 @@ namespace DemoProject.Tests
             oApp.Tap("<←>");
             Assert.Contains("image StartFusszeile", oApp.Screen);
 
-            // The programme frame shows once a member with a programme has logged in on the membership tab.
-            Assert.DoesNotContain("Mein Programm", oApp.Screen);
+            // The programme frame shows from the first start (the default programme); its tap opens the questionnaire.
+            Assert.Contains("Mein Programm", oApp.Screen);
             oApp.Login(true);
             Assert.StartsWith("== Profil ==", oApp.Screen);
             oApp.Menu("Start");

@@ -44,6 +44,7 @@ namespace DemoProject.Controls
         {
             DownloadStarted += OnDownloadStarted;
             Success += OnSuccess;
+            Error += OnError;
             Finish += OnFinish;
             FileWriteFinished += OnFileWriteFinished;
             this.LoadingDelay = 0;

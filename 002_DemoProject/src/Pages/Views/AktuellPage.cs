@@ -10,7 +10,7 @@ namespace DemoProject.Pages.Views
     {
         /// <summary>
         /// Guards GetData against overlapping loads; cleared only by DrawData, which ThisApp.GetData
-        /// runs after each load.
+        /// runs after each load, GetData after a failed one.
         /// </summary>
         bool mRefreshing;
 
@@ -57,24 +57,33 @@ namespace DemoProject.Pages.Views
             if (mRefreshing == false)
             {
                 mRefreshing = true;
-                // Detaches the list before the stored items are changed below.
-                xListView.ItemsSource = null;
-
-                if (bClear == true)
+                try
                 {
-                    foreach (var oAktuell in ThisApp.CurrentApp.Database.Aktuelles)
+                    // Detaches the list before the stored items are changed below.
+                    xListView.ItemsSource = null;
+
+                    if (bClear == true)
                     {
-                        // Cached images are dropped so that pictures reloaded from the server show
-                        // up.
-                        await oAktuell.Bild.InvalidateCache();
-                        // Das Aktualisierungsdatum löschen da die Seite neu geladen wird
-                        oAktuell.Aktualisierung = DateTime.MinValue;
-                        ThisApp.CurrentApp.Database.Update(oAktuell);
+                        foreach (var oAktuell in ThisApp.CurrentApp.Database.Aktuelles)
+                        {
+                            // Cached images are dropped so that pictures reloaded from the server show
+                            // up.
+                            await oAktuell.Bild.InvalidateCache();
+                            // Das Aktualisierungsdatum löschen da die Seite neu geladen wird
+                            oAktuell.Aktualisierung = DateTime.MinValue;
+                            ThisApp.CurrentApp.Database.Update(oAktuell);
+                        }
                     }
+
+
+                    await ThisApp.CurrentApp.GetData<AktuellClass>(this, ThisApp.CurrentApp.AktuellesURL, "Aktuell");
                 }
-
-
-                await ThisApp.CurrentApp.GetData<AktuellClass>(this, ThisApp.CurrentApp.AktuellesURL, "Aktuell");
+                catch (Exception oException)
+                {
+                    // A failed load ends as any other: DrawData frees the guard and shows what is stored.
+                    ThisApp.CurrentApp.Utils.TrackEvent("EXCEPTION", "Message", oException.Message);
+                    DrawData();
+                }
             }
         }
 

@@ -159,7 +159,8 @@ namespace DemoProject.Pages.Views
                             PunkteL = o.PunkteL,
                             Backend = o.Backend,
                             Nuller = o.Nuller,
-                            SmartPoints = o.SmartPoints
+                            SmartPoints = o.SmartPoints,
+                            Favorit = o.Favorit
                         });
                     }
                 }

@@ -84,15 +84,14 @@ namespace DemoProject.Pages.Views
 			});
 
 			// The clock label is bound to a dynamic resource that a 1-second timer overwrites.
-			// Returning true keeps the timer running for as long as the app runs, even after this
-			// view is gone.
+			// The timer runs while this view is in the navigation stack and ends once it is gone.
 			Resources = new ResourceDictionary();
 			Resources.Add("CurrentDateTime", "");
 			xTimestamp.SetDynamicResource(Label.TextProperty, "CurrentDateTime");
 			Device.StartTimer(TimeSpan.FromSeconds(1), () =>
 			{
 				Resources["CurrentDateTime"] = DateTime.Now.ToString();
-				return true;
+				return ThisApp.CurrentApp.Navigation.GetPageByType(typeof(ProfilPage)) == this;
 			});
 		}
 
@@ -134,13 +133,14 @@ namespace DemoProject.Pages.Views
 			{
 				// Changing the start weight deletes all ErfolgClass rows, so the user must confirm
 				// first. Declining aborts the whole save, and no other field is written.
+				bool bErfolgeLoeschen = false;
 				if (ThisApp.CurrentApp.Profil.Startgewicht != ThisApp.GetDoubleFromEntry(xStartgewicht, "OnSpeichernClicked", 118))
 				{
 					if (ThisApp.CurrentApp.Database.Exists<ErfolgClass>())
 					{
 						if (await ThisApp.DisplayAlertEx("Alle Erfolge werden gelöscht", "Startgewicht ändern?", "Ja", "Nein"))
 						{
-							ThisApp.CurrentApp.Database.DeleteAll<ErfolgClass>();
+							bErfolgeLoeschen = true;
 						}
 						else
 						{
@@ -149,7 +149,7 @@ namespace DemoProject.Pages.Views
 					}
 				}
 				// A new week start deletes all WocheClass rows after confirmation; declining
-				// aborts the save even if the success entries were already deleted above.
+				// aborts the save, so the success entries are deleted only after both answers.
 				if (ThisApp.CurrentApp.Profil.Wochenstart != xWochenstart.Text)
 				{
 					if (ThisApp.CurrentApp.Database.Exists<WocheClass>())
@@ -163,6 +163,10 @@ namespace DemoProject.Pages.Views
 							return;
 						}
 					}
+				}
+				if (bErfolgeLoeschen)
+				{
+					ThisApp.CurrentApp.Database.DeleteAll<ErfolgClass>();
 				}
 				// Weights are rounded to one decimal and written back to the entries, so the
 				// stored value and the "F1" display always match.

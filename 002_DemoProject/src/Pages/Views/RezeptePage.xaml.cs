@@ -12,7 +12,8 @@ namespace DemoProject.Pages.Views
     {
         /// <summary>
         /// Set by GetData and cleared only by DrawData, so while a load is pending further refresh
-        /// requests are ignored; ThisApp.GetData runs DrawData after each load.
+        /// requests are ignored; ThisApp.GetData runs DrawData after each load, GetData after a
+        /// failed one.
         /// </summary>
         private bool mRefreshing = false;
         private string mNummer = null;
@@ -51,22 +52,31 @@ namespace DemoProject.Pages.Views
             if (!mRefreshing)
             {
                 mRefreshing = true;
-                // The list stays empty until DrawData fills it again.
-                xListView.ItemsSource = null;
-
-                // Pull-to-refresh drops each cached image and sets Aktualisierung to
-                // DateTime.MinValue, so every stored recipe counts as never updated.
-                if (bClear)
+                try
                 {
-                    foreach (RezeptClass oRezept in ThisApp.CurrentApp.Database.Rezepte())
-                    {
-                        await MyExtensions.InvalidateCache(oRezept.Bild);
-                        oRezept.Aktualisierung = DateTime.MinValue;
-                        ThisApp.CurrentApp.Database.Update(oRezept);
-                    }
-                }
+                    // The list stays empty until DrawData fills it again.
+                    xListView.ItemsSource = null;
 
-                await ThisApp.CurrentApp.GetData<RezeptClass>(this, ThisApp.CurrentApp.RezepteURL, "Rezept", null);
+                    // Pull-to-refresh drops each cached image and sets Aktualisierung to
+                    // DateTime.MinValue, so every stored recipe counts as never updated.
+                    if (bClear)
+                    {
+                        foreach (RezeptClass oRezept in ThisApp.CurrentApp.Database.Rezepte())
+                        {
+                            await MyExtensions.InvalidateCache(oRezept.Bild);
+                            oRezept.Aktualisierung = DateTime.MinValue;
+                            ThisApp.CurrentApp.Database.Update(oRezept);
+                        }
+                    }
+
+                    await ThisApp.CurrentApp.GetData<RezeptClass>(this, ThisApp.CurrentApp.RezepteURL, "Rezept", null);
+                }
+                catch (Exception oException)
+                {
+                    // A failed load ends as any other: DrawData frees the guard and shows what is stored.
+                    ThisApp.CurrentApp.Utils.TrackEvent("EXCEPTION", "Message", oException.Message);
+                    DrawData();
+                }
             }
         }
 
@@ -80,8 +90,8 @@ namespace DemoProject.Pages.Views
 
             xListView.IsRefreshing = false;
 
-            // mNummer is never cleared, so each DrawData, including after a pull-to-refresh, opens
-            // the same recipe again.
+            // The recipe asked for opens once; mNummer is cleared after the lookup, so a
+            // pull-to-refresh does not open it again.
             if (mNummer != null)
             {
                 // Waits one second off the main thread, then pushes the detail page on the main
@@ -90,6 +100,7 @@ namespace DemoProject.Pages.Views
                 {
                     await Task.Delay(1000);
                     RezeptClass oRezept = ThisApp.CurrentApp.Database.Rezepte().FirstOrDefault(o => o.Nummer == mNummer);
+                    mNummer = null;
 
                     if (oRezept != null)
                     {

@@ -52,8 +52,6 @@ namespace DemoProject.Pages.Views
         {
             try
             {
-                var pngBytes = await xBild.GetImageAsPngAsync();
-                
                 if (Rezept!= null)
                     ThisApp.CurrentApp.Navigation.Push(new RezepteDetailPage(Rezept));
                 else

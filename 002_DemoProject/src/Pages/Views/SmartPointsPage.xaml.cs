@@ -366,9 +366,9 @@ namespace DemoProject.Pages.Views
 					else oSmartPointClass = mSmartPoint;
 
 
-					// mDirekt is non-zero only for a manual entry. A manual value of 0 therefore
-					// goes down the computed branch and stores mErrechnet.
-					if (mDirekt == 0)
+					// A manual entry empties the nutrient fields, which a computed value needs; so a
+					// manual value of 0 goes down the manual branch too.
+					if (mDirekt == 0 && xKalorien.IsEmpty() == false)
 					{
 						if (await ThisApp.CheckDoubleEntries(xBasis, xKalorien, xZucker, xFett, xEiweiss, xPortion) == true)
 						{

@@ -61,14 +61,13 @@ namespace DemoProject.Pages.Views
 				if (ThisApp.CurrentApp.IsLoggedIn(false))
 					TabsBar.NoCarousel = ThisApp.CurrentApp.Profil.Retro;
 				await UpdateSteps("Starten");
-				ThisApp.CurrentApp.Navigation.PushEx(new StartPage());
-				// Runs after the push, so the default colour is stored only when the start page
-				// was reached.
+				// Runs before the push, so the start page shows the default colour on the first start.
 				if (String.IsNullOrEmpty(ThisApp.CurrentApp.Profil.Farbe))
 				{
 					ThisApp.CurrentApp.Profil.Farbe = "B";
 					ThisApp.CurrentApp.Database.Update(ThisApp.CurrentApp.Profil);
 				}
+				ThisApp.CurrentApp.Navigation.PushEx(new StartPage());
 			}
 			catch (Exception ex)
 			{

@@ -25,7 +25,6 @@ namespace DemoProject.Pages.Views
 			{ 
 				this.SetValue(VideosCarouselView.VideoProperty, value);
 				mVideo = value;
-				this.SetVideo(mVideo);
 			}
 		}
 
@@ -44,7 +43,6 @@ namespace DemoProject.Pages.Views
 			if (oVideo != null)
 			{
 				mVideo = oVideo;
-				mVideo.Video = "http://www.media.example/1mb.mp4";
 				// Parent must be the Controls.Carousel, and its Position must index the database's
 				// video list; the video in view is matched by Nummer.
 				if (ThisApp.CurrentApp.Database.Videos()[((Controls.Carousel)(this.Parent)).Position].Nummer == mVideo.Nummer) // Current

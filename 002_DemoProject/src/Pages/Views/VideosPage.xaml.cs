@@ -44,21 +44,30 @@ namespace DemoProject.Pages.Views
 			if (!mRefreshing)
 			{
 				// mRefreshing is cleared only in DrawData, so further refreshes are ignored until
-				// DrawData runs after this load.
+				// DrawData runs after this load, or after its failure.
 				mRefreshing = true;
 
-				xListView.ItemsSource = null;
+				try
+				{
+					xListView.ItemsSource = null;
 
-                if( bClear )
-                    foreach (VideoClass vClient in ThisApp.CurrentApp.Database.Videos("") )
-                    {
-                        vClient.Aktualisierung = DateTime.MinValue;
-                        ThisApp.CurrentApp.Database.Update(vClient);
+	                if( bClear )
+	                    foreach (VideoClass vClient in ThisApp.CurrentApp.Database.Videos("") )
+	                    {
+	                        vClient.Aktualisierung = DateTime.MinValue;
+	                        ThisApp.CurrentApp.Database.Update(vClient);
 
-                        await vClient.Bild.InvalidateCache();
-                    }               
+	                        await vClient.Bild.InvalidateCache();
+	                    }               
 
-                await ThisApp.CurrentApp.GetData<VideoClass>(this, ThisApp.CurrentApp.VideosURL, "Video");
+	                await ThisApp.CurrentApp.GetData<VideoClass>(this, ThisApp.CurrentApp.VideosURL, "Video");
+				}
+				catch (Exception oException)
+				{
+					// A failed load ends as any other: DrawData frees the guard and shows what is stored.
+					ThisApp.CurrentApp.Utils.TrackEvent("EXCEPTION", "Message", oException.Message);
+					DrawData();
+				}
 			}
 		}
 
@@ -69,8 +78,7 @@ namespace DemoProject.Pages.Views
 			xListView.ItemsSource = ThisApp.CurrentApp.Database.Videos("");
 			xListView.IsRefreshing = false;
 
-			// mNummer is never cleared, so every DrawData call, including after a refresh, repeats
-			// this lookup.
+			// The video asked for opens once; mNummer is cleared, so a refresh does not open it again.
 			if( mNummer != null )
 			{
 				VideoClass vVideo = ThisApp.CurrentApp.Database.Videos("").FirstOrDefault(o => o.Nummer == mNummer);
@@ -85,6 +93,7 @@ namespace DemoProject.Pages.Views
 				{
 					ThisApp.DisplayAlert("Video nicht gefunden", "Aktion abgebrochen", "OK");
 				}
+				mNummer = null;
 			}
 		}
 
