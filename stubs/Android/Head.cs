@@ -10,10 +10,10 @@ namespace Android.Content
     {
         static readonly XNamespace A = "http://schemas.android.com/apk/res/android";
 
-        // ANDROID_APP_DIR, or the folder 001_DemoProject found upward from the program's folder.
+        // ANDROID_APP_DIR, or the folder DemoProject.Droid found upward from the program's folder.
         public static readonly string Dir = Environment.GetEnvironmentVariable("ANDROID_APP_DIR") ?? Up(new DirectoryInfo(AppContext.BaseDirectory));
 
-        static string Up(DirectoryInfo d) => d == null ? null : Directory.Exists(Path.Combine(d.FullName, "001_DemoProject")) ? Path.Combine(d.FullName, "001_DemoProject") : Up(d.Parent);
+        static string Up(DirectoryInfo d) => d == null ? null : Directory.Exists(Path.Combine(d.FullName, "DemoProject.Droid")) ? Path.Combine(d.FullName, "DemoProject.Droid") : Up(d.Parent);
 
         static readonly Lazy<XElement> Manifest = new Lazy<XElement>(() => XDocument.Load(Path.Combine(Dir, "Properties", "AndroidManifest.xml")).Root);
 

@@ -39,7 +39,7 @@ namespace DemoProject.Tests
             Environment.SetEnvironmentVariable("HOME", Home);
             Environment.SetEnvironmentVariable("ROOT_URL", "http://127.0.0.1:" + iPort + "/");
             Environment.SetEnvironmentVariable("DEVICE_POSITION", null);
-            Environment.SetEnvironmentVariable("ANDROID_APP_DIR", Path.Combine(Repo, "001_DemoProject"));
+            Environment.SetEnvironmentVariable("ANDROID_APP_DIR", Path.Combine(Repo, "DemoProject.Droid"));
             if (bStart)
                 Start();
         }
