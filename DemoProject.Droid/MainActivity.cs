@@ -73,11 +73,11 @@ namespace DemoProject.Droid
         {
             var infoWindow = LayoutInflater.Inflate(Resource.Layout.layout_map_info, null, false);
 
-            var btHorizontal = infoWindow.FindViewById<TextView>(Resource.Id.tv_latitude);
-            btHorizontal.Text = "Latitude neu";
+            var tvLatitude = infoWindow.FindViewById<TextView>(Resource.Id.tv_latitude);
+            tvLatitude.Text = "Latitude neu";
 
-            var btVertical = infoWindow.FindViewById<TextView>(Resource.Id.tv_longitude);
-            btVertical.Text = "Longitude neu";
+            var tvLongitude = infoWindow.FindViewById<TextView>(Resource.Id.tv_longitude);
+            tvLongitude.Text = "Longitude neu";
             return infoWindow;
         }
 
@@ -125,7 +125,6 @@ namespace DemoProject.Droid
             AndroidAppLinks.Init(this);
             DependencyService.Register<Plugin.Toasts.ToastNotification>();
             Plugin.Toasts.ToastNotification.Init(this, null);
-            var abc = Intent?.Data?.EncodedAuthority;
 
             mOptions = new GoogleSignInOptions.Builder(GoogleSignInOptions.DefaultSignIn).RequestEmail().Build();
             // EnableAutoManage ties the client to this activity's lifecycle and sends connection
@@ -156,7 +155,7 @@ namespace DemoProject.Droid
         protected override void OnResume()
         {
             base.OnResume();
-            var vvv = Intent.Extras;
+            var oExtras = Intent.Extras;
         }
 
         protected override void OnPause()
@@ -203,11 +202,11 @@ namespace DemoProject.Droid
                 SocialLoginModel oSocialLoginModel = new SocialLoginModel();
                 if (oGoogleSignInResult.IsSuccess == true)
                 {
-                    GoogleSignInAccount cAct = oGoogleSignInResult.SignInAccount;
+                    GoogleSignInAccount oAccount = oGoogleSignInResult.SignInAccount;
                     oSocialLoginModel.Channel = "G";
-                    oSocialLoginModel.Id = cAct.Id;
-                    oSocialLoginModel.Email = cAct.Email;
-                    oSocialLoginModel.DisplayName = cAct.DisplayName;
+                    oSocialLoginModel.Id = oAccount.Id;
+                    oSocialLoginModel.Email = oAccount.Email;
+                    oSocialLoginModel.DisplayName = oAccount.DisplayName;
                 }
 
                 // mSocialLoginCallback is assigned in LogInWithGoogle before the sign-in activity
@@ -329,10 +328,10 @@ namespace DemoProject.Droid
 
                     // Only when location was granted and the active page is a KursePage is it told.
                     // The match is on the type name, so other pages ignore the grant.
-                    View oNoDataView = ThisApp.CurrentApp.Navigation.Active();
-                    if (bGranted && oNoDataView.GetType().ToString().Contains("KursePage") == true)
+                    View oActiveView = ThisApp.CurrentApp.Navigation.Active();
+                    if (bGranted && oActiveView.GetType().ToString().Contains("KursePage") == true)
                     {
-                        (oNoDataView as KursePage).OnLocationPermissionGranted();
+                        (oActiveView as KursePage).OnLocationPermissionGranted();
                     }
                     break;
                 }

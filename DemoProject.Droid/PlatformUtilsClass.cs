@@ -46,7 +46,7 @@ namespace DemoProject.Droid
 	{
 		public byte[] TakeScreenshotOld()
 		{
-			Android.Views.View oView = (MainActivity as Activity).Window.DecorView;
+			Android.Views.View oView = MainActivity.Window.DecorView;
 			oView.DrawingCacheEnabled = true;
 			Android.Graphics.Bitmap oBitmap = oView.GetDrawingCache(true);
 			using (MemoryStream oStream = new MemoryStream())
@@ -62,7 +62,7 @@ namespace DemoProject.Droid
 		{
 			// Für echte Screenshots (TakeScreenshot) bzw. Android < API 28: Bei Geräten mit Notch ist der Notch-Bereich immer Schwarz!
 
-			Android.Views.View view = (MainActivity as Activity).Window.DecorView.RootView;
+			Android.Views.View view = MainActivity.Window.DecorView.RootView;
 
 			// The bitmap matches the root view's current size. The view must already be laid out,
 			// because a zero width or height cannot create a bitmap.
@@ -71,11 +71,10 @@ namespace DemoProject.Droid
 				Android.Graphics.Canvas canvas = new Android.Graphics.Canvas(bitmap);
 
 				view.Draw(canvas);
-				using (MemoryStream m_Stream = new MemoryStream())
+				using (MemoryStream oStream = new MemoryStream())
 				{
-					bitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Png, 90, m_Stream);
-					byte[] image = m_Stream.ToArray();
-					return image;
+					bitmap.Compress(Android.Graphics.Bitmap.CompressFormat.Png, 90, oStream);
+					return oStream.ToArray();
 				}
 			}
 		}
@@ -126,18 +125,18 @@ namespace DemoProject.Droid
 		{
 			// This converts pixels to density-independent units. For example, 1080 px / 2.625 =
 			// 411.
-			return (int)((float)((Activity)MainActivity).Resources.DisplayMetrics.WidthPixels / ((Activity)MainActivity).Resources.DisplayMetrics.Density);
+			return (int)(MainActivity.Resources.DisplayMetrics.WidthPixels / MainActivity.Resources.DisplayMetrics.Density);
 		}
 
 		public int GetScreenHeight()
 		{
-			return (int)((float)((Activity)MainActivity).Resources.DisplayMetrics.HeightPixels / ((Activity)MainActivity).Resources.DisplayMetrics.Density);
+			return (int)(MainActivity.Resources.DisplayMetrics.HeightPixels / MainActivity.Resources.DisplayMetrics.Density);
 		}
 
 		public int GetScreenScaleFactor()
 		{
 			// The cast truncates the density: 2.625 gives 2, and 0.75 gives 0.
-			return (int)((Activity)MainActivity).Resources.DisplayMetrics.Density;
+			return (int)MainActivity.Resources.DisplayMetrics.Density;
 		}
 
 		public async Task<bool> CheckPing(string sHostname = "www.orf.at")
@@ -214,7 +213,7 @@ namespace DemoProject.Droid
 
 		public bool IsKeyboardOpen()
 		{
-			InputMethodManager oInputMethodManager = (InputMethodManager)((Activity)MainActivity).GetSystemService(Activity.InputMethodService);
+			InputMethodManager oInputMethodManager = (InputMethodManager)MainActivity.GetSystemService(Activity.InputMethodService);
 
 			return oInputMethodManager.IsAcceptingText;
 
@@ -273,24 +272,24 @@ namespace DemoProject.Droid
 
 		public byte[] ZipFile(string sSource, string sDestination, bool bDelete = false)
 		{
-			using (ZipOutputStream m_objZOut = new ZipOutputStream(File.Create(sDestination)))
+			using (ZipOutputStream oZipStream = new ZipOutputStream(File.Create(sDestination)))
 			{
 				// The entry name is the part after the last "/". A path without "/" is used whole,
 				// because LastIndexOf returns -1.
 				ZipEntry entry = new ZipEntry(sSource.Substring(sSource.LastIndexOf("/") + 1));
 				entry.Size = new FileInfo(sSource).Length;
-				m_objZOut.PutNextEntry(entry);
+				oZipStream.PutNextEntry(entry);
 
 				byte[] buffer = new byte[4096];
 				using (FileStream streamReader = File.OpenRead(sSource))
 				{
-					StreamUtils.Copy(streamReader, m_objZOut, buffer);
+					StreamUtils.Copy(streamReader, oZipStream, buffer);
 				}
 
-				m_objZOut.CloseEntry();
+				oZipStream.CloseEntry();
 				// Close also closes the underlying file stream. It must run before the destination is
 				// read back below; on an error the using closes it.
-				m_objZOut.Close();
+				oZipStream.Close();
 			}
 
 			if (bDelete)
@@ -307,14 +306,14 @@ namespace DemoProject.Droid
 			using (ZipFile zip = new ZipFile(File.OpenRead(sSource)))
 			foreach (ZipEntry entryZip in zip)
 			{
-				Stream str = zip.GetInputStream(entryZip);
+				Stream oEntryStream = zip.GetInputStream(entryZip);
 
 				byte[] buffer = new byte[4096];
 
-				using (str)
+				using (oEntryStream)
 				using (FileStream streamWriter = File.Create(sDestination))
 				{
-					StreamUtils.Copy(str, streamWriter, buffer);
+					StreamUtils.Copy(oEntryStream, streamWriter, buffer);
 				}
 			}
 
@@ -390,7 +389,7 @@ namespace DemoProject.Droid
 
 		public string GetCacheFolder(params string[] aFolders)
 		{
-			string sPath = ((Activity)MainActivity).CacheDir.AbsolutePath;
+			string sPath = MainActivity.CacheDir.AbsolutePath;
 
 			return GetFolder(sPath, aFolders);
 		}
@@ -443,9 +442,9 @@ namespace DemoProject.Droid
 
 			if (oStream != null)
 			{
-				using (StreamReader m_objStreamReader = new StreamReader(oStream))
+				using (StreamReader oStreamReader = new StreamReader(oStream))
 				{
-					sResult = m_objStreamReader.ReadToEnd();
+					sResult = oStreamReader.ReadToEnd();
 				}
 			}
 			else
@@ -476,7 +475,7 @@ namespace DemoProject.Droid
 			Android.Net.Uri number = Android.Net.Uri.Parse("tel:" + sNumber);
 			Intent oIntent = new Intent(Intent.ActionDial, number);
 
-			((Activity)MainActivity).StartActivity(oIntent);
+			MainActivity.StartActivity(oIntent);
 		}
 
 		public void PrintDebug(string sText)
@@ -493,7 +492,7 @@ namespace DemoProject.Droid
 			{
 				WebRequest oWebRequest = WebRequest.Create(sURL);
 
-				WebResponse oWebResponse = (WebResponse)await oWebRequest.GetResponseAsync();
+				WebResponse oWebResponse = await oWebRequest.GetResponseAsync();
 
 				using (var sr = new StreamReader(oWebResponse.GetResponseStream()))
 				{
@@ -643,7 +642,7 @@ namespace DemoProject.Droid
 				// This restricts the intent to the Google Maps app. If that app is missing,
 				// StartActivity throws and the catch shows the alert instead.
 				mapIntent.SetPackage("com.google.android.apps.maps");
-				((Activity)MainActivity).StartActivity(mapIntent);
+				MainActivity.StartActivity(mapIntent);
 			}
 			catch (Exception) //-V022
 			{
@@ -655,7 +654,7 @@ namespace DemoProject.Droid
 		{
 			// This returns the state before any request. A request started here does not change
 			// the returned value.
-			bool bResult = ((MainActivity)MainActivity).CheckLocationPermission();
+			bool bResult = MainActivity.CheckLocationPermission();
 
 			if ((bResult == false) && (bRequest))
 			{
@@ -676,7 +675,7 @@ namespace DemoProject.Droid
 
 		public bool CheckPushNotificationPermission(bool bRequest = false)
 		{
-			bool bResult = ((MainActivity)MainActivity).CheckPushNotificationPermission();
+			bool bResult = MainActivity.CheckPushNotificationPermission();
 
 			if ((bResult == false) && (bRequest))
 			{
@@ -688,7 +687,7 @@ namespace DemoProject.Droid
 
 		public bool CheckStoragePermission(bool bRequest = false)
 		{
-			bool bResult = ((MainActivity)MainActivity).CheckStoragePermission();
+			bool bResult = MainActivity.CheckStoragePermission();
 
 			if ((bResult == false) && (bRequest))
 			{
@@ -700,7 +699,7 @@ namespace DemoProject.Droid
 
 		public bool RequestLocationPermission()
 		{
-			((MainActivity)MainActivity).RequestLocationPermission();
+			MainActivity.RequestLocationPermission();
 
 			// The result only means the request was started, not that it was granted.
 			return true;
@@ -708,26 +707,26 @@ namespace DemoProject.Droid
 
 		public bool RequestPushNotificationPermission()
 		{
-			((MainActivity)MainActivity).RequestPushNotificationPermission();
+			MainActivity.RequestPushNotificationPermission();
 
 			return true;
 		}
 
 		public bool RequestStoragePermission()
 		{
-			((MainActivity)MainActivity).RequestStoragePermission();
+			MainActivity.RequestStoragePermission();
 
 			return true;
 		}
 
 		public void LogInWithFacebook(SocialLoginCallback oCallback)
 		{
-			((MainActivity)MainActivity).LogInWithFacebook(oCallback);
+			MainActivity.LogInWithFacebook(oCallback);
 		}
 
 		public void LogInWithGoogle(SocialLoginCallback oCallback)
 		{
-			((MainActivity)MainActivity).LogInWithGoogle(oCallback);
+			MainActivity.LogInWithGoogle(oCallback);
 		}
 
 		public void StartLocationUpdates()
@@ -777,7 +776,7 @@ namespace DemoProject.Droid
 				.SetAutoCancel(true)
 				.SetContentIntent(oPendingIntent)
 				.SetSmallIcon(Resource.Drawable.Ava_NotificationIconWhite)
-				.SetLargeIcon(BitmapFactory.DecodeResource(((Activity)MainActivity).Resources, Resource.Drawable.NotificationIcon))
+				.SetLargeIcon(BitmapFactory.DecodeResource(MainActivity.Resources, Resource.Drawable.NotificationIcon))
 				.SetContentTitle(sTitle)
 				.SetContentText(sBody)
 				.SetSubText(sAction);
@@ -799,7 +798,7 @@ namespace DemoProject.Droid
 
 			oNotificationCompatBuilder.SetVibrate(null);
 
-			((NotificationManager)((Activity)MainActivity).GetSystemService((Android.Content.Context.NotificationService))).Notify((int)lID, oNotificationCompatBuilder.Build());
+			((NotificationManager)MainActivity.GetSystemService((Android.Content.Context.NotificationService))).Notify((int)lID, oNotificationCompatBuilder.Build());
 		}
 
 		public void ShowToast(string sText)
@@ -951,7 +950,7 @@ namespace DemoProject.Droid
 				// The file is passed as a content URI of the app's FileProvider (AndroidManifest.xml,
 				// Resources/xml/file_paths.xml), which the receiving app may read; Android refuses a
 				// plain file URI.
-				intent.PutExtra(Intent.ExtraStream, AndroidX.Core.Content.FileProvider.GetUriForFile((Activity)MainActivity, ((Activity)MainActivity).PackageName + ".fileprovider", new Java.IO.File(sFile)));
+				intent.PutExtra(Intent.ExtraStream, AndroidX.Core.Content.FileProvider.GetUriForFile(MainActivity, MainActivity.PackageName + ".fileprovider", new Java.IO.File(sFile)));
 				intent.AddFlags(ActivityFlags.GrantReadUriPermission);
 			}
 			else
@@ -965,7 +964,7 @@ namespace DemoProject.Droid
 			chooserIntent.SetFlags(ActivityFlags.ClearTop);
 			chooserIntent.AddFlags(ActivityFlags.NewTask);
 
-			((Activity)MainActivity).StartActivity(chooserIntent);
+			MainActivity.StartActivity(chooserIntent);
 
 			return await Task.FromResult(true);
 		}
@@ -995,7 +994,7 @@ namespace DemoProject.Droid
 
 		public void InitPlatform()
 		{
-			((MainActivity)MainActivity).InitPlatform();
+			MainActivity.InitPlatform();
 		}
 
 		public void ShowSettingsUI()
@@ -1012,7 +1011,7 @@ namespace DemoProject.Droid
 			oIntent.AddFlags(ActivityFlags.NoHistory);
 			oIntent.AddFlags(ActivityFlags.ExcludeFromRecents);
 
-			((Activity)MainActivity).StartActivity(oIntent);
+			MainActivity.StartActivity(oIntent);
 		}
 
         // ---------------------------------------------------------------------------------

@@ -35,7 +35,7 @@ namespace DemoProject.Droid.Renderers
             DetermineFontSizeForTablet();
 
             // Subclasses supply the drawable; the base returns null, which clears the background.
-            SetBackground(GetBackgroundDrowable());
+            SetBackground(GetBackgroundDrawable());
         }
 
         /// <summary>
@@ -44,9 +44,9 @@ namespace DemoProject.Droid.Renderers
         /// <param name="statesDrawable">States drawable.</param>
         private void SetBackground(Android.Graphics.Drawables.StateListDrawable statesDrawable)
         {
-            var _sdkInt = (int)Build.VERSION.SdkInt;
+            var _sdkInt = Build.VERSION.SdkInt;
             // Below API 16 only the deprecated setter exists.
-            if (_sdkInt < 16) // Build.VERSION_CODES.JellyBean
+            if (_sdkInt < BuildVersionCodes.JellyBean)
             {
                 Control.SetBackgroundDrawable(statesDrawable);
             }
@@ -54,7 +54,7 @@ namespace DemoProject.Droid.Renderers
             {
                 Control.Background = statesDrawable;
             }
-            if (_sdkInt >= 21) // Build.VERSION_CODES.Lollipop
+            if (_sdkInt >= BuildVersionCodes.Lollipop)
             {
                 // Removing the state animator on API 21+ stops the default elevation and press
                 // shadow from drawing over the custom background.
@@ -62,7 +62,7 @@ namespace DemoProject.Droid.Renderers
             }
         }
 
-        protected virtual Android.Graphics.Drawables.StateListDrawable GetBackgroundDrowable()
+        protected virtual Android.Graphics.Drawables.StateListDrawable GetBackgroundDrawable()
         {
             return null;
         }

@@ -25,13 +25,11 @@ namespace DemoProject.Droid.RenderersDroid
                     // all-rounded one.
                     if (args.NewElement.ShadowType == CardShadow.Normal)
                     {
-                        var viewGroup = this.ViewGroup;
-                        viewGroup.SetBackgroundResource(Resource.Drawable.shadow);
+                        ViewGroup.SetBackgroundResource(Resource.Drawable.shadow);
                     }
                     else
                     {
-                        var viewGroup = this.ViewGroup;
-                        viewGroup.SetBackgroundResource(Resource.Drawable.shadow_all_rounded);
+                        ViewGroup.SetBackgroundResource(Resource.Drawable.shadow_all_rounded);
                     }
                 }
             }

@@ -133,7 +133,7 @@ namespace Android.OS
         internal readonly System.Collections.Generic.Dictionary<string, object> Values = new System.Collections.Generic.Dictionary<string, object>();
     }
 
-    public enum BuildVersionCodes { P = 28 }
+    public enum BuildVersionCodes { JellyBean = 16, Lollipop = 21, P = 28 }
 
     public static class Build
     {
