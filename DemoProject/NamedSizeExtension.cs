@@ -16,7 +16,6 @@ namespace DemoProject
         /// </summary>
         public object ProvideValue(IServiceProvider serviceProvider)
         {
-            Device.GetNamedSize(NamedSize, TargetType);
             return Device.GetNamedSize(NamedSize, TargetType);
         }
     }

@@ -35,7 +35,7 @@ namespace DemoProject
             AppDetailPage oAppPage = (AppDetailPage)((NavigationPage)((MasterDetailPage)ThisApp.CurrentApp.MainPage).Detail).CurrentPage;
             Label oLabel = oAppPage.GetHeader();
             if (!MainThread.IsMainThread)
-                Device.BeginInvokeOnMainThread(new Action(async () =>
+                Device.BeginInvokeOnMainThread(async () =>
                 {
 
                     oLabel.Text = sText;
@@ -43,7 +43,7 @@ namespace DemoProject
                     {
                         await ThisApp.DisplayAlert("Navigation.SetTitle: wrong thread", sText, "OK");
                     }
-                }));
+                });
             else
                 oLabel.Text = sText;
 
@@ -147,7 +147,7 @@ namespace DemoProject
                 SetTitle(mTitles[mTitles.Count - 1]);
 
                 if (!MainThread.IsMainThread)
-                    Device.BeginInvokeOnMainThread(new Action(async () =>
+                    Device.BeginInvokeOnMainThread(async () =>
                     {
 
                         oContent.Content = oView;
@@ -156,7 +156,7 @@ namespace DemoProject
                         {
                             await ThisApp.DisplayAlert("Navigation.Push: wrong thread", oView.GetType().ToString(), "OK");
                         }
-                    }));
+                    });
                 else
                     oContent.Content = oView;
 
@@ -309,8 +309,7 @@ namespace DemoProject
         {
             if (iPos < mViews.Count)
             {
-                View oView = mViews[mViews.Count - 1 - iPos];
-                return oView;
+                return mViews[mViews.Count - 1 - iPos];
             }
 
             return null;
@@ -328,8 +327,7 @@ namespace DemoProject
         {
             if (iPos < mViews.Count)
             {
-                View oView = mViews[iPos];
-                return oView;
+                return mViews[iPos];
             }
 
             return null;

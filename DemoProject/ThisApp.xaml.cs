@@ -30,7 +30,7 @@ using Rg.Plugins.Popup.Extensions;
 namespace DemoProject {
     public partial class ThisApp : Application {
         public static new ThisApp CurrentApp { get { return (ThisApp)Current; } }
-        public IPlatformUtilsClass Utils { get { return (IPlatformUtilsClass)DependencyService.Get<IPlatformUtilsClass>(); } }
+        public IPlatformUtilsClass Utils { get { return DependencyService.Get<IPlatformUtilsClass>(); } }
         public ProfilClass Profil { get { return mProfil; } set { mProfil = value; } }
         public Database Database { get { return mDatabase; } }
         public Navigation Navigation { get { return mNavigation; } }
@@ -48,8 +48,8 @@ namespace DemoProject {
             try {
                 JArray oResult = JsonConvert.DeserializeObject<JArray>(sResult);
                 if (oResult != null) {
-                    foreach (string iToken in aTokens) {
-                        if (oResult[0].ToString() == iToken) {
+                    foreach (string sToken in aTokens) {
+                        if (oResult[0].ToString() == sToken) {
                             return true;
                         }
                     }
@@ -212,11 +212,10 @@ namespace DemoProject {
         protected override void OnAppLinkRequestReceived(Uri uri) {
             DisplayAlert(uri.ToString(), "OnAppLinkRequestReceived", "OK");
 
-            string sId = uri.ToString().ToLowerInvariant();
-            if (!sId.Contains("/videos/")) {
+            string sUrl = uri.ToString().ToLowerInvariant();
+            if (!sUrl.Contains("/videos/")) {
                 return;
             }
-            string sKey = sId.Substring(sId.LastIndexOf("/", StringComparison.Ordinal) + 1);
             base.OnAppLinkRequestReceived(uri);
         }
 
@@ -266,9 +265,9 @@ namespace DemoProject {
 
             var iStatus = await CrossPermissions.Current.CheckPermissionStatusAsync(Plugin.Permissions.Abstractions.Permission.Location);
             if (iStatus != Plugin.Permissions.Abstractions.PermissionStatus.Granted) {
-                var iResults = await CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Location);
-                if (iResults.ContainsKey(Plugin.Permissions.Abstractions.Permission.Location)) {
-                    iStatus = iResults[Plugin.Permissions.Abstractions.Permission.Location];
+                var oResults = await CrossPermissions.Current.RequestPermissionsAsync(Plugin.Permissions.Abstractions.Permission.Location);
+                if (oResults.ContainsKey(Plugin.Permissions.Abstractions.Permission.Location)) {
+                    iStatus = oResults[Plugin.Permissions.Abstractions.Permission.Location];
                 }
             }
 
@@ -490,10 +489,10 @@ namespace DemoProject {
                     switch (oJson[0].ToString()) {
                         case "ERROR":
                             await DisplayAlert("", oJson[1].ToString(), "OK");
-                            ApiCacheClass oException = Database.SelectRow<ApiCacheClass>(sURL);
-                            if (oException != null) {
+                            ApiCacheClass oStoredCache = Database.SelectRow<ApiCacheClass>(sURL);
+                            if (oStoredCache != null) {
                                 if (oBuild != null) {
-                                    return await oBuild(oException.Json);
+                                    return await oBuild(oStoredCache.Json);
                                 }
                             }
                             return false;
@@ -503,11 +502,11 @@ namespace DemoProject {
                                 bool
                                     bFound = false;
 
-                                int iFragebogen1 = mProfil.Fragebogen, iFragebogen2 = mProfil.Fragebogen;
+                                int iFragebogenOld = mProfil.Fragebogen, iFragebogenNew = mProfil.Fragebogen;
 
                                 if (!string.IsNullOrEmpty(sJson)) {
                                     if (typeof(T) == typeof(FragebogenClass)) {
-                                        iFragebogen1 = mProfil.Fragebogen;
+                                        iFragebogenOld = mProfil.Fragebogen;
                                     }
                                     oList = JsonConvert.DeserializeObject<List<T>>(oJson[3].ToString());
                                     Database.DeleteTable<T>();
@@ -515,7 +514,7 @@ namespace DemoProject {
                                         Database.Insert(oReceived);
                                         if (sAttribute == oReceived.ID) {
                                             if (typeof(T) == typeof(FragebogenClass)) {
-                                                iFragebogen2 = int.Parse(((FragebogenClass)(ICacheClass)oReceived).Abfrage);
+                                                iFragebogenNew = int.Parse(((FragebogenClass)(ICacheClass)oReceived).Abfrage);
                                             }
                                             if (oBuild != null) {
                                                 await oBuild(oReceived.Json);
@@ -525,11 +524,11 @@ namespace DemoProject {
                                     }
 
                                     if (CurrentApp.IsLoggedIn(false)) {
-                                        if (iFragebogen1 != iFragebogen2) {
+                                        if (iFragebogenOld != iFragebogenNew) {
                                             ProfilClass oProfil = CurrentApp.Database.SelectRow<ProfilClass>(CurrentApp.Profil.Email);
-                                            oProfil.Fragebogen = iFragebogen2;
+                                            oProfil.Fragebogen = iFragebogenNew;
                                             CurrentApp.Database.Update(oProfil);
-                                            mProfil.Fragebogen = iFragebogen2;
+                                            mProfil.Fragebogen = iFragebogenNew;
                                         }
                                     }
                                 }
@@ -541,10 +540,10 @@ namespace DemoProject {
                                         iRefresh = 60 * 60 * 24;
                                     }
                                     oDateTime = oDateTime.AddSeconds(iRefresh);
-                                    ApiCacheClass oApiCache2 = new ApiCacheClass() {
+                                    ApiCacheClass oNewApiCache = new ApiCacheClass() {
                                         Json = oDraw != null ? oJson[3].ToString() : "", URL = sURL, Method = "POST", Refresh = oDateTime
                                     };
-                                    Database.InsertOrReplace(oApiCache2);
+                                    Database.InsertOrReplace(oNewApiCache);
                                     if (oBuild != null) {
                                         await oBuild("");
                                     }
@@ -589,14 +588,13 @@ namespace DemoProject {
         public static double GetDoubleFromEntry(Entry oEntry, [CallerMemberName] string sMember = "", [CallerLineNumber] int iLine = 0) {
             string sText = oEntry.Text.Trim();
             try {
-                MatchCollection oMatchesB = Regex.Matches(sText, @"^(\d*)[.,](\d+)$");
-                if (oMatchesB.Count > 0) {
-                    string sPosition = oMatchesB[0].Groups[1].ToString();
-                    string sDecimal = oMatchesB[0].Groups[2].ToString();
-                    return double.Parse("0" + sPosition + "." + sDecimal, CultureInfo.InvariantCulture);
+                MatchCollection oMatches = Regex.Matches(sText, @"^(\d*)[.,](\d+)$");
+                if (oMatches.Count > 0) {
+                    string sInteger = oMatches[0].Groups[1].ToString();
+                    string sDecimal = oMatches[0].Groups[2].ToString();
+                    return double.Parse("0" + sInteger + "." + sDecimal, CultureInfo.InvariantCulture);
                 }
 
-                int iNumber = Regex.Matches(sText, @"^\d+$").Count;
                 return double.Parse(sText);
             } catch (Exception oException) {
                 CurrentApp.Utils.TrackEvent("EXCEPTION", "Member", sMember, "Line", iLine, "oEntry", oEntry.Text);
@@ -687,7 +685,6 @@ namespace DemoProject {
             await StartAsync();
             IList<View> vChildren = new StackLayout() { Orientation = StackOrientation.Horizontal, VerticalOptions = LayoutOptions.CenterAndExpand }.Children;
             vChildren.Add(new ActivityIndicator() { IsRunning = true, VerticalOptions = LayoutOptions.CenterAndExpand });
-            IList<View> vChildren2 = new List<View>();
             byte[] aContent = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new string[] { "CONNECTION_ERROR" }));
             CurrentApp.Utils.PrintDebug((bTimeout ? "Timeout " : "Endless ") + sURL);
 
@@ -776,7 +773,6 @@ namespace DemoProject {
         public static async Task<int> DisplayActionSheet(string sTitle, string sCancel, string sDestruction, params string[] buttons) {
             string sResult = await CurrentApp.MainPage.DisplayActionSheet(sTitle, sCancel, sDestruction, buttons);
             if (!string.IsNullOrEmpty(sResult)) {
-                int index = Array.IndexOf(buttons, sResult);
                 for (int i = 0; i < buttons.Length; i++) {
                     if (sResult.Equals(buttons[i])) {
                         return (i);

@@ -183,18 +183,18 @@ namespace DemoProject.Controls
 
         async void OnSuccess(object sender, EventArgs args)
         {
-            var img = (SuccessEventArgs)args;
+            var oSuccessArgs = (SuccessEventArgs)args;
 
             // Without image information there are no dimensions to size from, so the current
             // request is kept.
-            if(img.ImageInformation == null)
+            if(oSuccessArgs.ImageInformation == null)
             {
                 return;
             }
 
-            int iWidth = img.ImageInformation.OriginalWidth;
+            int iWidth = oSuccessArgs.ImageInformation.OriginalWidth;
 
-            int iHeight = img.ImageInformation.OriginalHeight;
+            int iHeight = oSuccessArgs.ImageInformation.OriginalHeight;
 
             // Runs only when no fixed proportion is set. It uses the full screen width, not
             // ImageMaxWidth, and the source's aspect ratio: an 800 by 600 image on a 360 screen

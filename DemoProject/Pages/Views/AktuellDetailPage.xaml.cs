@@ -20,8 +20,6 @@ namespace DemoProject.Pages.Views
 
             mAktuell = oAktuell;
             this.BindingContext = mAktuell;
-
-            var aktuelles = ThisApp.CurrentApp.Database.Aktuelles;
         }
 
         void OnBildClicked(object sender, EventArgs args)

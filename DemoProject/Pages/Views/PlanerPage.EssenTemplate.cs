@@ -3,7 +3,7 @@ namespace DemoProject.Pages.Views {
     using Xamarin.Forms;
 
     public partial class PlanerPage : ContentView {
-        private sealed partial class fr {
+        private sealed partial class EssenTemplate {
             /// <summary>
             /// Builds the row template; the cell is created fresh on each call, so every list row
             /// gets its own labels and triggers.
@@ -63,7 +63,7 @@ namespace DemoProject.Pages.Views {
                 // never matches takes no space.
                 var label = new Label {
                     Margin = new Thickness(0.0, 0.0, 0.0, 3.0),
-                    FontFamily = (string)(OnPlatform<string>)FindResource("FontAwesomeSolid"),
+                    FontFamily = (OnPlatform<string>)FindResource("FontAwesomeSolid"),
                     FontSize = 12.0,
                     HorizontalOptions = LayoutOptions.EndAndExpand,
                     IsVisible = false,

@@ -5,7 +5,7 @@ namespace DemoProject.Pages.Views
 {
     public partial class PlanerPage : ContentView
     {
-        private sealed partial class fs
+        private sealed partial class LebensmittelTemplate
         {
             internal object LoadDataTemplate()
             {
@@ -53,7 +53,7 @@ namespace DemoProject.Pages.Views
                 var iconLabel = new Label
                 {
                     Margin = new Thickness(0.0, 0.0, 0.0, 3.0),
-                    FontFamily = (string)(OnPlatform<string>)GetResource("FontAwesomeSolid"),
+                    FontFamily = (OnPlatform<string>)GetResource("FontAwesomeSolid"),
                     FontSize = 12.0,
                     HorizontalOptions = LayoutOptions.EndAndExpand,
                     IsVisible = false,

@@ -67,9 +67,9 @@ namespace DemoProject.Pages.Views
 
             Farbe = ThisApp.CurrentApp.Profil.Farbe;
 
-            // The row templates are built in code; fs finds this page by its name xThis.
-            xEssenLebensmittelliste.ItemTemplate = new DataTemplate(new fs { root = this, parentValues = new object[] { this } }.LoadDataTemplate);
-            xEssenListe.ItemTemplate = new DataTemplate(new fr { parentValues = new object[] { this } }.LoadDataTemplate);
+            // The row templates are built in code; LebensmittelTemplate finds this page by its name xThis.
+            xEssenLebensmittelliste.ItemTemplate = new DataTemplate(new LebensmittelTemplate { root = this, parentValues = new object[] { this } }.LoadDataTemplate);
+            xEssenListe.ItemTemplate = new DataTemplate(new EssenTemplate { parentValues = new object[] { this } }.LoadDataTemplate);
             xBewegungListe.ItemTemplate = CreateKategorieTemplate();
             xCarousel.ItemTemplate = ErzeugeInhaltTemplate();
 

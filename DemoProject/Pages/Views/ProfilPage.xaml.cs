@@ -98,7 +98,7 @@ namespace DemoProject.Pages.Views
 		async void OnWochenstartTapped(Object sender, EventArgs args)
 		{
 			// A cancelled sheet returns -1, which leaves the week start unchanged.
-			const int iTitel = -1;
+			const int iAbgebrochen = -1;
 			int iSelected = await ThisApp.DisplayActionSheet(
 				"Wochenstart",
 				"Abbrechen",
@@ -112,7 +112,7 @@ namespace DemoProject.Pages.Views
 				"Sonntag"
 			);
 
-			if (iSelected != iTitel)
+			if (iSelected != iAbgebrochen)
 			{
 				// The sheet's item indices start at 0 for Montag; adding 1 and taking modulo 7
 				// maps them onto DayOfWeek, where Sunday is 0. Example: index 6 (Sonntag) gives 7

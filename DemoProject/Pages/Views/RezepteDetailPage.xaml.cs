@@ -36,8 +36,8 @@ namespace DemoProject.Pages.Views
 				{
 					try
 					{
-						byte[] bImage = await xBildCached.GetImageAsPngAsync(0 , 0);
-						var oStream = new System.IO.MemoryStream(bImage);
+						byte[] aImage = await xBildCached.GetImageAsPngAsync(0 , 0);
+						var oStream = new System.IO.MemoryStream(aImage);
 						Device.BeginInvokeOnMainThread(() =>
 						{
 							xBild.Source = ImageSource.FromStream(() => oStream);

@@ -277,24 +277,24 @@ namespace DemoProject.Pages.Views
 				{
 					if (await ThisApp.CheckDoubleEntries(xBasis, xKalorien, xZucker, xFett, xEiweiss, xPortion) == true)
 					{
-						double bBasis = ThisApp.GetDoubleFromEntry(xBasis);
-						double bKalorien = ThisApp.GetDoubleFromEntry(xKalorien);
-						double bZucker = ThisApp.GetDoubleFromEntry(xZucker);
-						double bFett = ThisApp.GetDoubleFromEntry(xFett);
-						double bEiweiss = ThisApp.GetDoubleFromEntry(xEiweiss);
-						double bPortion = ThisApp.GetDoubleFromEntry(xPortion);
+						double dBasis = ThisApp.GetDoubleFromEntry(xBasis);
+						double dKalorien = ThisApp.GetDoubleFromEntry(xKalorien);
+						double dZucker = ThisApp.GetDoubleFromEntry(xZucker);
+						double dFett = ThisApp.GetDoubleFromEntry(xFett);
+						double dEiweiss = ThisApp.GetDoubleFromEntry(xEiweiss);
+						double dPortion = ThisApp.GetDoubleFromEntry(xPortion);
 
 
 						//		Kcal + KH * 4 + Fett * 9 - Eiweiß * 4 * 0,8) / 33
-						double dErrechnet = (bKalorien + bZucker * 4 + bFett * 9 - bEiweiss * 4 * 0.8) / 33;
+						double dErrechnet = (dKalorien + dZucker * 4 + dFett * 9 - dEiweiss * 4 * 0.8) / 33;
 
 						// Scales from Basis grams to the portion and rounds. With the 8.16 above,
 						// Basis 100 and portion 150 give 12.24, so 12 after rounding. Basis is
 						// read from xBasis, a disabled entry showing 100.
-						mErrechnet = Convert.ToInt32(ThisApp.Round(dErrechnet * bPortion / bBasis));
+						mErrechnet = Convert.ToInt32(ThisApp.Round(dErrechnet * dPortion / dBasis));
 						mDirekt = 0;
 
-						xKalorien.Text = bKalorien.ToString();
+						xKalorien.Text = dKalorien.ToString();
 
 
 						// Values above CALCULATION_LIMIT are still kept in mErrechnet but not

@@ -52,12 +52,12 @@ namespace DemoProject.Pages.Views
 					xListView.ItemsSource = null;
 
 	                if( bClear )
-	                    foreach (VideoClass vClient in ThisApp.CurrentApp.Database.Videos("") )
+	                    foreach (VideoClass oVideo in ThisApp.CurrentApp.Database.Videos("") )
 	                    {
-	                        vClient.Aktualisierung = DateTime.MinValue;
-	                        ThisApp.CurrentApp.Database.Update(vClient);
+	                        oVideo.Aktualisierung = DateTime.MinValue;
+	                        ThisApp.CurrentApp.Database.Update(oVideo);
 
-	                        await vClient.Bild.InvalidateCache();
+	                        await oVideo.Bild.InvalidateCache();
 	                    }               
 
 	                await ThisApp.CurrentApp.GetData<VideoClass>(this, ThisApp.CurrentApp.VideosURL, "Video");
@@ -81,13 +81,11 @@ namespace DemoProject.Pages.Views
 			// The video asked for opens once; mNummer is cleared, so a refresh does not open it again.
 			if( mNummer != null )
 			{
-				VideoClass vVideo = ThisApp.CurrentApp.Database.Videos("").FirstOrDefault(o => o.Nummer == mNummer);
+				VideoClass oVideo = ThisApp.CurrentApp.Database.Videos("").FirstOrDefault(o => o.Nummer == mNummer);
 
-				if (vVideo != null)
+				if (oVideo != null)
 				{
-					VideosDetailPage sPage1 = new VideosDetailPage(vVideo);
-
-					ThisApp.CurrentApp.Navigation.Push(sPage1, false);
+					ThisApp.CurrentApp.Navigation.Push(new VideosDetailPage(oVideo), false);
 				}
 				else
 				{
@@ -99,8 +97,8 @@ namespace DemoProject.Pages.Views
 
 		private void OnProfilClicked(object sender, EventArgs args)
 		{
-			ProfilPage sProfil = (ProfilPage)ThisApp.CurrentApp.Navigation.Push(new ProfilPage(), false);
-			sProfil.GetTabsBar().ActivateTab2(true);		
+			ProfilPage oProfilPage = (ProfilPage)ThisApp.CurrentApp.Navigation.Push(new ProfilPage(), false);
+			oProfilPage.GetTabsBar().ActivateTab2(true);		
 		}		
     }
 }
